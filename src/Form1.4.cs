@@ -1,0 +1,973 @@
+using Bulky;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.IO.Ports;
+using System.IO.Pipes;
+using System.Linq;
+using System.Management;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Runtime.Remoting.Lifetime;
+using System.Runtime.Remoting.Messaging;
+using System.Security.Policy;
+using System.Threading;
+using System.Timers;
+using System.Windows.Forms;
+using Systool3;
+using Systool3.Containers;
+using Timer = System.Windows.Forms.Timer;
+using WindowsFirewallHelper;
+using WindowsFirewallHelper.Addresses;
+using WindowsFirewallHelper.FirewallAPIv1.Rules;
+using System.IO.Packaging;
+using System.Windows.Input;
+using System.Windows.Threading;
+using Label = System.Windows.Forms.Label;
+using System.Windows.Media;
+using System.Windows;
+using MessageBox = System.Windows.Forms.MessageBox;
+using System.Threading.Channels;
+using System.Media;
+using CommandLine;
+using System.Runtime.ExceptionServices;
+using SystoolIntegrated;
+using System.Net.Http;
+using Systool3.UserControls;
+using System.Windows.Interop;
+using Graphics = System.Drawing.Graphics;
+using Button = System.Windows.Forms.Button;
+using Point = System.Drawing.Point;
+using Application = System.Windows.Forms.Application;
+using TextBox = System.Windows.Forms.TextBox;
+using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+using Ini;
+using System.Runtime.CompilerServices;
+using CCG_Library;
+using Microsoft.VisualBasic;
+using System.Security.Cryptography;
+
+
+namespace Systool3
+{
+    public partial class Form1 : Form
+    {
+
+        private void Apply_Click(object sender, EventArgs e)
+        {
+            String senderName = ((Button)sender).Name;
+            switch (senderName)
+            {
+                case ("applyButtonSim"):
+                    if (((CBoxVersion.Text != "") && (Sim_Size_CB.Text != "")))
+                    {
+                        setEmptyDefaults("sim");
+                        firstRunSim = false;
+                        
+                        ModifySCLabelsThisWay(InitialColor);
+
+                        SaveTheProject("sim");
+                        FadeSaveChanges.Start();
+                    }
+                    else
+                    {
+                        Console.WriteLine("Inputs were empty");
+                    }
+                    break;
+                case ("applyButtonTracks"):
+                    if (currentChoice.cData.trackType == "Gen3 Linescan")
+                    {
+                        if (TextImageH.Text == "0" || sportCalIni.Read("user name", "SYSTEM SETUP") == "demo")
+                        {
+                            DialogResult dialogResult;
+                            dialogResult = MessageBox.Show("You must run Gen 3 Linescan calibration before applying changes.  Press OK to run now.", "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+                            if (dialogResult != DialogResult.OK)
+                            {
+                                break;
+                            }
+                            else
+                            {
+                                RunLSCalibration(true);
+                                if (sportCalIni.Read("user name", "SYSTEM SETUP") != "demo" && sportCalIni.Read("user name", "SYSTEM SETUP") != null)
+                                {
+                                    StoreLSCalibration("ApplyClick() - \"applyButtonTracks\"");
+                                    break;
+                                }
+                                else
+                                {
+                                    break; 
+                                }
+                            }
+                        }
+                    }
+                    if (currentChoice.cData.trackType == "LINESCAN") {
+                        if (TextImageH.Text == "0" || sportCalIni.Read("user name", "SYSTEM SETUP") == "demo")
+                        {
+                            DialogResult dialogResult;
+                            dialogResult = MessageBox.Show("You must run line scan calibration before applying changes.  Press OK to run now.", "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+                            if (dialogResult != DialogResult.OK)
+                            {
+                                break;
+                            }
+                            else
+                            {
+                                RunLSCalibration(false);
+                                if (sportCalIni.Read("user name", "SYSTEM SETUP") != "demo" && sportCalIni.Read("user name", "SYSTEM SETUP") != null)
+                                {
+                                    StoreLSCalibration("ApplyClick() - \"applyButtonTracks\"");
+                                    break;
+                                }
+                                else
+                                {
+                                    break;
+                                }
+                            }
+                        }                       
+                    }
+
+                    setEmptyDefaults("tracks");
+                    firstRunTracks = false;
+                    
+                    ModifySCLabelsThisWay(InitialColor);
+                    SaveTheProject("tracks");
+                    FadeSaveChanges.Start();
+                    break;
+
+                case ("applyButtonIon"):
+                    setEmptyDefaults("ion");
+                    if (Radio_Single.Checked == true && Radio_Left.Checked == false && Radio_Right.Checked == false)
+                    {
+                        MessageBox.Show("Please confirm with customer if ion is left or right, then fill in the appropriate field to save.");
+                    }
+                    
+                    firstRunIon = false;
+                    ModifySCLabelsThisWay(InitialColor);
+                    
+                    SaveTheProject("ion");
+                    FadeSaveChanges.Start();
+                    break;
+
+                case ("applyButtonLicense"):
+                    if (isOnline() && labelSimID.Text == "xxxxx")
+                    {
+                        MessageBox.Show("Please generate a sim ID before applying on this page.");
+                        break;
+                    }
+                    bool gameLicChanged = (textBox_gameLic.Text.ToString() != "" || textBox_gameLic.Text.ToString() != currentChoice.MSGameLic);
+                    bool sysLicChanged = (textBox_sysLic.Text.ToString() != "" || textBox_sysLic.Text.ToString() != currentChoice.MSSysLic);
+                    if (gameLicChanged && sysLicChanged)
+                    {
+                        string[][] IniPaths = Sim_Handler.GetDirectoryInfo("License", "IniMS2");
+                        string[][] types = Sim_Handler.GetPathLocations("IniMS2");                    
+
+                        for (int i = 0; i < IniPaths.Length; i++)
+                        {
+                            IniPaths[i][0] = Path.GetFullPath(Path.Combine(sysDrive, IniPaths[i][0]));
+                            if (File.Exists(IniPaths[i][0]))
+                            {
+                                IniFile iniF = new IniFile(IniPaths[i][0]);
+                                iniF.Write(types[0][0], textBox_sysLic.Text, types[0][1]);
+                                iniF.Write(types[1][0], textBox_gameLic.Text, types[1][1]);
+                            }
+                        }
+                    }
+                    if (gameLicChanged && sysLicChanged)
+                    {
+                        Save_Handler.UpdateLicense("MS sys lic", currentChoice.MSSysLic);
+                        Save_Handler.UpdateLicense("MS game lic", currentChoice.MSGameLic);
+                    }
+                    Save_Handler.UpdateLicense("Sim Name", currentChoice.SimNameLic);
+                    Save_Handler.UpdateLicense("TV ID", currentChoice.TVIDLic);
+                    Save_Handler.UpdateLicense("SF ID", currentChoice.SFIDLic);
+                    Save_Handler.UpdateLicense("Sim ID", currentChoice.simIDLic);
+                    savedChoice.getOverwrittenBy(currentChoice, "license");
+
+                    ModifySCLabelsThisWay(InitialColor);
+                    if (labelSimID.Text != "xxxxx")
+                    {
+                        if(labelSimID.Text != "0")
+                        {
+                            inputMonitor.PingSync("fsgsyncconfigfiles");
+                        }
+                        (new regsimid(this)).SendSaveData(savedChoice, labelSimID.Text, loggedUser.userID.ToString());
+                    }
+                    else 
+                    {
+                        impendingSave = true;
+                    }
+
+                    FadeSaveChanges.Start();
+                    break;
+
+                case ("applyButtonOtherFile"):
+                    if (probablyChanged)
+                    {
+                        ModifySCLabelsThisWay(InitialColor);
+                        FadeSaveChanges.Start();
+                        using (StreamWriter outputFile = new StreamWriter(iniPaths[CBoxIniEdit.SelectedIndex]))
+                        {
+                            foreach (string line in richTextBox1.Lines) { outputFile.WriteLine(line);}
+                        }
+                        iniFileText = richTextBox1.Text;
+                        probablyChanged = false;
+                    }
+                    break;
+
+                default:
+                    break;
+            }
+            inputMonitor.PingSync("fsgsyncconfigfiles");
+            SavetoJSON();
+        }
+
+        private bool isOnline()
+        {
+            try
+            {
+                Ping ping = new Ping();
+                var reply = ping.Send("8.8.8.8"); //Google DNS
+                return reply.Status == IPStatus.Success;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        private void setEmptyDefaults(string group = "All")
+        {
+            string timeStamp = DateTime.Now.ToString("MM/dd/yyyy-HH:mm");
+            int doCount = 1;
+
+            if (group == "All")
+            {
+                doCount += 2; // doing the others as well
+                group = "sim";
+            }
+            for (int i = 0; i < doCount; i++)
+            {
+                switch (group)
+                {
+                    case "sim":
+                        currentChoice.cData.saveNameSim = Sim_Model_CB.Text + "-" + Sim_Size_CB.Text + "-" + timeStamp;
+                        group = "tracks"; // doing the others as well
+                        continue;
+
+                    case "tracks":
+                        currentChoice.cData.saveNameTracks = (Sim_Model_CB.Text.Contains("Place") ? Sim_Model_CB.Text : "") + "-" + timeStamp;
+                        TextFrameSpacing.Text = (TextFrameSpacing.Text == "") ? defaultResults[6] : TextFrameSpacing.Text;
+                        TextImageW.Text = (TextImageW.Text == "") ? defaultResults[4] : TextImageW.Text;
+                        TextImageH.Text = (TextImageH.Text == "") ? defaultResults[5] : TextImageH.Text;
+                        group = "ion"; // doing the others as well
+                        continue;
+
+                    case "ion":
+                        currentChoice.cData.saveNameIon = (Sim_Model_CB.Text.Contains("Place ") ? Sim_Model_CB.Text : "") + "-" + timeStamp;
+                        TextIonHeight.Text = (TextIonHeight.Text == "") ? defaultResults[7] : TextIonHeight.Text;
+                        TextClineOffset.Text = (TextClineOffset.Text == "") ? (Sim_Centermount_ChBx.Checked ? "0.0" : defaultOffset) : TextClineOffset.Text;
+                        TextTee2Screen.Text = (TextTee2Screen.Text == "") ? defaultResults[9] : TextTee2Screen.Text;
+                        continue;
+
+                    default:
+                        continue;
+                }
+            }
+        }
+
+        private void buttonApplyAll_Click(object sender, EventArgs e)
+        {
+            setEmptyDefaults();
+            if (Radio_Single.Checked == true && Radio_Left.Checked == false && Radio_Right.Checked == false)
+            {
+                MessageBox.Show("Please confirm with customer if ion is left or right, then fill in the appropriate field in Ion tab to save.");
+                return;
+            }
+            if (firstRunIon || firstRunTracks || firstRunSim || !currentChoice.compare(savedChoice, "All"))
+            {
+                firstRunIon = firstRunTracks = firstRunSim = false;
+                ModifySCLabelsThisWay(InitialColor);
+                SaveTheProject("All");
+                FadeSaveChanges.Start();
+            }
+        }
+
+        private void Cancel_Click(object sender, EventArgs e)
+        {
+            String senderName = ((Button)sender).Name;
+            switch (senderName)
+            {
+                case ("cancelButtonSim"):
+                    OverwriteVisibleFields(savedChoice.cData, "sim");
+                    currentChoice.getOverwrittenBy(savedChoice, "sim");
+                    return;
+
+                case ("cancelButtonTracks"):
+                    OverwriteVisibleFields(savedChoice.cData, "tracks");
+                    currentChoice.getOverwrittenBy(savedChoice, "tracks");
+                    return;
+
+                case ("cancelButtonIon"):
+                    OverwriteVisibleFields(savedChoice.cData, "ion");
+                    currentChoice.getOverwrittenBy(savedChoice, "ion");
+                    return;
+
+                case ("cancelButtonLicense"):
+                    textBox_gameLic.Text = savedChoice.MSGameLic;
+                    textBox_sysLic.Text = savedChoice.MSSysLic;
+                    textSimName.Text = savedChoice.SimNameLic;
+                    textTVID.Text = savedChoice.TVIDLic;
+                    textSFID.Text = savedChoice.SFIDLic;
+                    labelSimID.Text = savedChoice.simIDLic;
+                    currentChoice.getOverwrittenBy(savedChoice, "license");
+                    return;
+
+                case ("cancelButtonOtherFile"):
+                    richTextBox1.Text = iniFileText;
+                    probablyChanged = false;
+                    return;
+
+                default:
+                    return;
+            }
+        }
+
+        private void quitButton_Click(object sender, EventArgs e)
+        {
+            Button owner = sender as Button;
+
+            string testID;
+
+            testID = owner.Name[owner.Name.Length - 1].ToString();
+
+            if (testID == "0")
+            {
+                string temp = ((this.TabControl_Main.SelectedTab.Name).ToString());
+                int strEnd = ((this.TabControl_Main.SelectedTab.Name).ToString()).Length - 1;
+                testID = (temp[strEnd]).ToString();
+            }
+
+            bool isSaved = true;
+            switch (testID)
+            {
+                case ("1"):
+                    isSaved = currentChoice.compare(savedChoice, "sim");
+                    break;
+
+                case ("2"):
+                    isSaved = currentChoice.compare(savedChoice, "tracks");
+                    break;
+
+                case ("3"):
+                    isSaved = currentChoice.compare(savedChoice, "ion");
+                    break;
+
+                case ("4"):
+                    isSaved = currentChoice.compare(savedChoice, "license");
+                    break;
+
+                case ("5"):
+                    isSaved = !probablyChanged;
+                    break;
+
+                case ("6"):
+                    isSaved = true;
+                    break;
+
+                case ("7"):
+                    isSaved = true;
+                    break;
+                default:
+                    Application.Exit();
+                    break;
+            }
+
+            if (isSaved)
+            {
+                Application.Exit();
+            }
+            else
+            {
+                DialogResult dialogResult;
+                dialogResult = MessageBox.Show("Unsaved changes will be lost.  Are you sure you want to quit?", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (dialogResult == DialogResult.Yes)
+                {
+                    Application.Exit();
+                }
+            }
+        }
+
+        private void SimRadButtonSet_CheckedChanged(object sender, EventArgs e)
+        {
+            String senderName = ((RadioButton)sender).Name;
+            switch (senderName)
+            {
+                case ("Sim_Legacy_RB"):
+                    
+                    currentChoice.cData.productLine = "Legacy";
+                    fstsd.ProductLine = "Legacy";
+                    break;
+                case ("Sim_Sport_RB"):
+                    currentChoice.cData.productLine = "Sport";
+                    fstsd.ProductLine = "Sport";
+                    break;
+                case ("Sim_Pro_RB"):
+                    currentChoice.cData.productLine = "Pro";
+                    fstsd.ProductLine = "Pro";
+                    break;
+                default:
+                    break;
+            }
+            Sim_Model_CB.Enabled = true;
+            RefreshSim_Model_CB();
+        }
+
+
+
+        private void SimTextFields_TextChanged(object sender, EventArgs e)
+        {
+            String senderName = ((TextBox)sender).Name;
+            switch (senderName)
+            {
+                case ("TextImageW"):
+                    currentChoice.cData.imageWidth = TextImageW.Text;
+                    break;
+                case ("TextImageH"):
+                    currentChoice.cData.imageHeight = TextImageH.Text;
+                    break;
+                case ("TextFrameSpacing"):
+                    currentChoice.cData.frameSpacing = TextFrameSpacing.Text;
+                    break;
+                case ("text_posX"):
+                    currentChoice.dsp_wall = text_posX.Text;
+                    break;
+                case ("text_posY"):
+                    currentChoice.dsp_ceil = text_posY.Text;
+                    break;
+                default:
+                    break;
+            }
+        }
+
+
+        private void IonVers_CheckedChanged(object sender, EventArgs e)
+        {
+            switch (((RadioButton)sender).Name)
+            {
+                case ("radio_ionNone"):
+                    currentChoice.cData.ionVersion = "NONE";
+                    fstsd.IonVersion = "None";
+                    if (!currentChoice.cData.modelPos.Contains("30") && !currentChoice.cData.modelPos.Contains("32"))
+                    {
+                        updateOffset("21");
+                    }
+                    else
+                    {
+                        updateOffset("26");
+                    }
+                    IonTemplatePanel.Visible = false;
+                    DisableIonPage();
+                    break;
+                case ("radio_ion1"):
+                    currentChoice.cData.ionVersion = "ION1";
+                    fstsd.IonVersion = "1.0";
+                    updateOffset("21");
+                    IonTemplatePanel.Visible = true;
+                    EnableIonPage();
+                    break;
+                case ("radio_ion2"):
+                    currentChoice.cData.ionVersion = "ION2";
+                    fstsd.IonVersion = "2.0";
+                    updateOffset("21");
+                    IonTemplatePanel.Visible = true;
+                    EnableIonPage();
+                    break;
+                case ("radio_ion25"):
+                    currentChoice.cData.ionVersion = "ION2.5";
+                    fstsd.IonVersion = "2.5";
+                    updateOffset("21");
+                    IonTemplatePanel.Visible = false;
+                    EnableIonPage();
+                    break;
+                case ("radio_ion3"):
+                    currentChoice.cData.ionVersion = "ION3";
+                    fstsd.IonVersion = "3.0";
+                    updateOffset("26");
+                    IonTemplatePanel.Visible = false;
+                    EnableIonPage(false);
+                    break;
+                default:
+                    break;
+            }
+            if (currentChoice.cData.productLine == "Sport")
+            {
+                LoadButtons("Sport");
+            }
+            else
+            {
+                LoadButtons("Pro");
+            }
+        }
+        private void DisableIonPage()
+        {
+            if (currentChoice.cData.modelPos.Contains("25"))
+            {
+                TextClineOffset.Text = "0.0";
+            }
+            TextTee2Screen.Text = defaultTeeToScreen;
+            gBox_IonCamera.Enabled = false;
+            gBox_IonOffset.Enabled = false;
+            gBox_IonPrimVar.Enabled = false;
+            gBox_SwingCata.Enabled = false;
+            gPanel_IonPutting.Enabled = false;
+            mainButton2.Visible = false;
+            mainButton3.Visible = false;
+            mainButton4.Visible = false;
+        }
+        private void EnableIonPage(bool button3Val = true)
+        {
+            gBox_IonCamera.Enabled = true;
+            gBox_IonOffset.Enabled = true;
+            gBox_IonPrimVar.Enabled = true;
+            gBox_SwingCata.Enabled = true;
+            gPanel_IonPutting.Enabled = true;
+            mainButton2.Visible = true;
+            mainButton3.Visible = button3Val;
+            mainButton4.Visible = true;
+        }
+
+        private void updateOffset(string newOffset)
+        {
+            if (defaultOffset != newOffset && !currentChoice.cData.modelPos.Contains("25"))
+            {
+                TextClineOffset.Text = newOffset;
+            }
+            defaultOffset = newOffset;
+        }
+
+        private void CBoxPutting_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            currentChoice.ionPutt = CBoxPutting.Text;
+            currentChoice.cData.puttingPos = CBoxPutting.Text;
+
+            switch (CBoxPutting.Text)
+            {
+                case ("Off"):
+                    labelIonPuttingDesc.Text = "No putts use ion camera tracking.";
+                    break;
+
+                case ("Short"):
+                    labelIonPuttingDesc.Text = "All putts within above distance use ion camera tracking.";
+                    break;
+
+                case ("All"):
+                    labelIonPuttingDesc.Text = "All putts use ion camera tracking.";
+                    break;
+            }
+        }
+
+
+        private void IonTextFields_TextChanged(object sender, EventArgs e)
+        {
+            String senderName = ((TextBox)sender).Name;
+            switch (senderName)
+            {
+                case ("TextIonHeight"):
+                    currentChoice.cData.ionHeight = TextIonHeight.Text;
+                    break;
+                case ("TextTee2Screen"):
+                    currentChoice.cData.teeToScreen = TextTee2Screen.Text;
+                    break;
+                case ("TextClineOffset"):
+                    currentChoice.cData.ionOffset = TextClineOffset.Text;
+                    if (TextClineOffset.Text != "")
+                    {
+                        if (TextClineOffset.Text == "0" || TextClineOffset.Text == "0.0")
+                        {
+                            if (!Radio_Center.Checked)
+                            {
+                                Radio_Dual.Checked = false;
+                                Radio_Center.Checked = true;
+                            }
+                        }
+                        else if (TextClineOffset.Text != "0" && TextClineOffset.Text != "0.0" && Radio_Center.Checked)
+                        {
+                            Radio_Center.Checked = false;
+                            Radio_Dual.Checked = true;
+                        }
+                    }
+                    break;
+                case ("text_Autodistance"):
+                    currentChoice.cData.puttingAmt = text_Autodistance.Text;
+                    break;
+                default:
+                    break;
+            }
+        }
+
+
+        private void IonSwingCata_CheckedChanged(object sender, EventArgs e)
+        {
+            switch (((RadioButton)sender).Name)
+            {
+                case ("cataEnableRadioButton"):
+                    currentChoice.cData.cataEnabled = true;
+                    fstsd.CataEnabled = true;
+                    SetFSGolfSwingCatValue(true);
+                    break;
+                case ("cataDisableRadioButton"):
+                    currentChoice.cData.cataEnabled = false;
+                    fstsd.CataEnabled = false;
+                    SetFSGolfSwingCatValue(false);
+                    if (currentChoice.cData.cataCheckerEnabled)
+                    {
+                        currentChoice.cData.cataCheckerEnabled = false;
+                        cataCheckBox.Checked = false;
+                    }
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        private void cataCheckBox_CheckedChanged(object sender, EventArgs e)
+        {
+            
+            if (currentChoice.cData.cataEnabled)
+            {
+                currentChoice.cData.cataCheckerEnabled = cataCheckBox.Checked;
+            }
+            else
+            {
+                cataCheckBox.Checked = false;
+                currentChoice.cData.cataCheckerEnabled = false;
+            }
+        }
+
+        private void IonIonEnable_CheckedChanged(object sender, EventArgs e)
+        {
+            switch (((RadioButton)sender).Name)
+            {
+                case ("ionEnableRadioButton"):
+                    currentChoice.cData.ionEnabled = true;
+                    break;
+                case ("ionDisableRadioButton"):
+                    currentChoice.cData.ionEnabled = false;
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        private void IonIonOffset_CheckedChanged(object sender, EventArgs e)
+        {
+            switch (((RadioButton)sender).Name)
+            {
+                case ("Radio_Center"):
+                    Radio_Left.Checked = false;
+                    Radio_Right.Checked = false;
+                    RL_Panel.Visible = false;
+                    currentChoice.cData.ionOrientation = "center";
+                    fstsd.IonOrientation = "center";
+                    Sim_Centermount_ChBx.Checked = true;
+                    if (currentChoice.cData.ionOffset != "0" && currentChoice.cData.ionOffset != "0.0") {
+                        TextClineOffset.Text = "0.0";
+                    }
+                    break;
+                case ("Radio_Dual"):
+                    Radio_Left.Checked = false;
+                    Radio_Right.Checked = false;
+                    RL_Panel.Visible = false;
+                    currentChoice.cData.ionOrientation = "dual";
+                    fstsd.IonOrientation = "dual";
+                    Sim_Centermount_ChBx.Checked = false;
+                    if (currentChoice.cData.ionOffset == "0" || currentChoice.cData.ionOffset == "0.0" || currentChoice.cData.ionOffset == "") {
+                        TextClineOffset.Text = this.radio_ion3.Checked ? "26" : "21";
+                    }
+                    break;
+                case ("Radio_Single"):
+                    RL_Panel.Visible = true;
+                    currentChoice.cData.ionOrientation = "single_unknown";
+                    fstsd.IonOrientation = "single_unknown";
+                    Sim_Centermount_ChBx.Checked = false;
+                    if (currentChoice.cData.ionOffset == "0" || currentChoice.cData.ionOffset == "0.0" || currentChoice.cData.ionOffset == "") {
+                        TextClineOffset.Text = this.radio_ion3.Checked ? "26" : "21";
+                    }
+                    break;
+                case ("Radio_Right"):
+                    currentChoice.cData.ionOrientation = "single_right";
+                    fstsd.IonOrientation = "single_right";
+                    break;
+                case ("Radio_Left"):
+                    currentChoice.cData.ionOrientation = "single_left";
+                    fstsd.IonOrientation = "single_left";
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        private void SimParams_FScore_ChBx_CheckedChanged(object sender, EventArgs e)
+        {
+            currentChoice.cData.useFsCore = simParams_FScore_ChBx.Checked;
+            fstsd.UseFsCore = simParams_FScore_ChBx.Checked;
+        }
+
+        private void textBox_Access_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode.Equals(Keys.Return))
+            {
+                button_Unlock.PerformClick();
+            }
+        }
+
+        private void textBoxTSInitials_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode.Equals(Keys.Return))
+            {
+                textBox_Access.Select();
+            }
+        }
+
+        private void rtb_MS_Enter(object sender, EventArgs e)
+        {
+            Form1.HideCaret(this.Handle);
+        }
+
+        private void rtb_MS_Click(object sender, EventArgs e)
+        {
+            Form1.HideCaret(this.Handle);
+        }
+
+        private void buttonGenerateSC_Click(object sender, EventArgs e)
+        {
+
+            textBoxSiteCode.Text = (multisportLicenses.GetSCString());
+            labelSiteCode.Visible = true;
+            textBoxSiteCode.Enabled = true;
+        }
+
+        private void buttonGenerateSID_Click(object sender, EventArgs e)
+        {
+            buttonGenerateSID.Enabled = false;
+            countSID = 0;
+            DisableSID.Start();
+            regsimid simIDGenerator = new regsimid(this);
+            if (textSimName.Text == "")
+            {
+                MessageBox.Show("Please enter a sim name to generate a sim ID.");
+                return;
+            }
+            textTVID.Text = textTVID.Text == "" ? "0" : textTVID.Text;
+            textSFID.Text = textSFID.Text == "" ? "0" : textSFID.Text;
+
+            simIDGenerator.RegisterNewSimId(currentChoice.SimNameLic, currentChoice.TVIDLic, currentChoice.SFIDLic, loggedUser.userID, 
+                loggedUser.orgID);
+        }
+
+        private void DisableSID_Tick(object sender, EventArgs e)
+        {
+            countSID += 1;
+            if (countSID >= 30)
+            {
+                buttonGenerateSID.Enabled = true;
+                DisableSID.Stop();
+            }
+        }
+
+        public void SendInfo(string info)
+        {
+            if (tabPage4.InvokeRequired)
+            {
+                tabPage4.BeginInvoke(new MethodInvoker(() =>
+                {
+                    DoSendInfo(info);
+                }
+                ));
+            }
+            else 
+            {
+                DoSendInfo(info);
+            }
+        }
+
+        private void DoSendInfo(string info) 
+        {
+            labelSimID.Text = info;
+            currentChoice.simIDLic = info;
+            int simID;
+            fstsd.SimID = int.TryParse(info, out simID) ? simID : 0;
+            if (info == "err1" || info == "err2" || info == "err3")
+            {
+                currentChoice.simIDLic = "0";
+            }
+            labelSimIDNoWrite.Visible = true;
+            labelSimID.Visible = true;
+            buttonGenerateSC.Enabled = true;
+            if (currentChoice.simIDLic != "0")
+            {
+                impendingSave = false;
+                Save_Handler.UpdateLicense("Sim Name", currentChoice.SimNameLic);
+                Save_Handler.UpdateLicense("TV ID", currentChoice.TVIDLic);
+                Save_Handler.UpdateLicense("SF ID", currentChoice.SFIDLic);
+                Save_Handler.UpdateLicense("Sim ID", currentChoice.simIDLic);
+
+                (new regsimid(this)).SendSaveData(savedChoice, labelSimID.Text, loggedUser.userID.ToString());
+            }
+        }
+
+        public void ReceiveSimInfo(string info)
+        {
+            try
+            {
+                if (tabPage7.InvokeRequired)
+                {
+                    tabPage7.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        DoReceiveSimInfo(info);
+                    }
+                    ));
+                }
+                else
+                {
+                    DoReceiveSimInfo(info);
+                }
+            }
+            catch (Exception e) 
+            {
+                Console.WriteLine(e);
+            }
+        }
+
+        private void DoReceiveSimInfo(string info)
+        {
+            if (info != "err1" && info != "err2" && info != "err3")
+            {
+                ServerSimInfo x = JsonConvert.DeserializeObject<ServerSimInfo>(info);
+
+                string temp;
+                // This is put before the textBoxes are refilled so the text changed function doesn't bork up the info.
+                fstsd.SalesForceID = (temp = textSFID.Text = currentChoice.SFIDLic = x.SalesforceID);
+                fstsd.SimName = (temp = textSimName.Text = textSimName2.Text = currentChoice.SimNameLic = x.Name);
+                fstsd.TeamviewerID = (temp = textTVID.Text = textTVID2.Text = currentChoice.TVIDLic = x.TeamviewerID);
+
+                Save_Handler.UpdateLicense("Sim Name", currentChoice.SimNameLic);
+                Save_Handler.UpdateLicense("TV ID", currentChoice.TVIDLic);
+                Save_Handler.UpdateLicense("SF ID", currentChoice.SFIDLic);
+            }
+        }
+
+        public void ReceiveLoginInfo(string info, string statusCode = "") 
+        {
+            try
+            {
+                if (tabPage7.InvokeRequired)
+                {
+                    tabPage7.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        DoReceiveLoginInfo(info, statusCode);
+                    }
+                    ));
+                }
+                else
+                {
+                    DoReceiveLoginInfo(info, statusCode);
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+            }
+        }
+
+        private void DoReceiveLoginInfo(string info, string statusCode) 
+        {
+            bool passed = true; 
+            switch(info) 
+            {
+                case "err1":
+                    passed = false;
+                    loginErrorLabel.Text = "Incorrect username/password";
+                    break;                
+                case "err2":
+                    passed = false;
+                    loginErrorLabel.Text = "Server Error";
+                    break;
+                case "err3":
+                    passed = false;
+                    loginErrorLabel.Text = "Connection failed. Error: " + statusCode;
+                    break;
+                case "err4":
+                    passed = false;
+                    loginErrorLabel.Text = "Limited/Missing Internet Connection";
+                    break;
+            }
+
+            if(passed) 
+            {
+                loggedUser = JsonConvert.DeserializeObject<LoginInfo>(info);
+                loggedUser.nameFirst = loggedUser.nameFirst + " " + loggedUser.nameLast;
+
+                textBoxTSInitials.Enabled = false;
+                textBox_Access.Enabled = false;
+                AccessDenied_Icon.Visible = false;
+                AccessGranted_Icon.Visible = true;
+                button_Unlock.Enabled = false;
+                canBeAccessed = true;
+            } else if(info != "err1" && mightBypass) {
+                loggedUser = new LoginInfo();
+                loggedUser.nameFirst = "Local-" + textBoxTSInitials.Text;
+                textBoxTSInitials.Enabled = false;
+                textBox_Access.Enabled = false;
+                AccessDenied_Icon.Visible = false;
+                AccessGranted_Icon.Visible = true;
+                button_Unlock.Enabled = false;
+                canBeAccessed = true;
+            } else {
+                if (info != "err1") {
+                    labelOfflineMode1.Visible = true;
+                    labelOfflineMode2.Visible = true;
+                    buttonGenerateSID.Enabled = false;
+                }
+                ModifySCLabelsThisWay(InitialColor);
+                FadeSaveChanges.Start();
+                return;
+            }
+        }
+
+        private void LicenseTextFields_TextChanged(object sender, EventArgs e)
+        {
+            TextBox tempTextBox = (TextBox)sender;
+            String senderName = tempTextBox.Name;
+            switch (senderName)
+            {
+                case ("textBox_sysLic"):
+                    currentChoice.MSSysLic = tempTextBox.Text;
+                    fstsd.SystemLicense = tempTextBox.Text;
+                    break;
+                case ("textBox_gameLic"):
+                    currentChoice.MSGameLic = tempTextBox.Text;
+                    fstsd.GameLicense = tempTextBox.Text;
+                    break;
+                case ("textSimName"):
+                    currentChoice.SimNameLic = tempTextBox.Text;
+                    fstsd.SimName = tempTextBox.Text;
+                    break;
+                case ("textTVID"):
+                    currentChoice.TVIDLic = tempTextBox.Text;
+                    fstsd.TeamviewerID = tempTextBox.Text;
+                    break;
+                case ("textSFID"):
+                    currentChoice.SFIDLic = tempTextBox.Text;
+                    fstsd.SalesForceID = tempTextBox.Text;
+                    break;
+                default:
+                    break;
+            }
+        }
+    }
+}
