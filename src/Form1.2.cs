@@ -14,12 +14,9 @@ using System.Reflection;
 using System.Security.Cryptography;
 using Systool3.Handlers;
 using path = System.IO.Path;
-using Systool3.Full_Features;
-using Systool3.Setup_Components;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Runtime.InteropServices;
-using System.Management;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using Newtonsoft.Json.Linq;
@@ -590,6 +587,93 @@ namespace Systool3
                 TextFrameSpacing.Enabled = true;
                 applyButtonSim.Enabled = true;
                 LSCalButton.Visible = false;
+            }
+        }
+        /// <summary>
+        /// Shows the control-panel buttons that ButtonTable holds for the group (or for "All") with
+        /// their text and icon, and keeps which are active in bInfo. The ion page's buttons 2 to 4
+        /// (3 too with ion 3) and Gen3's button 9 stay hidden.
+        /// </summary>
+        private void LoadButtons(string type)
+        {
+            int count = Convert.ToInt32(Sim_Handler.GetButtonCount());
+            bInfo = new ButtonInfo[count + 1];
+            for (int i = 1; i <= count; i++)
+            {
+                Button button = groupBox5.Controls[buttonName + i] as Button;
+                if (button == null) { continue; }
+                string[] info = Sim_Handler.GetButtonInfo(i.ToString(), type);
+                bool hiddenByCode = (i >= 2 && i <= 4 && !gBox_IonCamera.Enabled) || (i == 3 && radio_ion3.Checked)
+                    || (i == 9 && currentChoice.cData.trackType == "Gen3 Linescan");
+                bInfo[i] = new ButtonInfo { isActive = info.Length > 0 && !hiddenByCode, x = button.Left, y = button.Top, height = button.Height, width = button.Width };
+                button.Visible = bInfo[i].isActive;
+                if (info.Length == 0) { continue; }
+                button.Text = info[0];
+                string icon = GetImP(info[2], info[8] == "local");
+                if (File.Exists(icon))
+                {
+                    using (Image iconImage = Image.FromFile(icon))
+                    {
+                        button.Image = ResizeImage(iconImage, 24, 24);
+                    }
+                    button.ImageAlign = ContentAlignment.MiddleLeft;
+                }
+            }
+        }
+        private void ReenableButtons()
+        {
+            for (int i = 1; bInfo != null && i < bInfo.Length; i++)
+            {
+                Control button = groupBox5.Controls[buttonName + i];
+                if (button != null) { button.Enabled = true; }
+            }
+        }
+
+        /// <summary>
+        /// Reads the active calibration INI into CBInfo (keys from FileSaveLoadList 'LSCal'), stores
+        /// it as the current MS_Data row and shows its image size and frame spacing.
+        /// </summary>
+        private void StoreLSCalibration(string caller)
+        {
+            logger.LogText("StoreLSCalibration - " + caller);
+            string[][] keys = Sim_Handler.GetPathLocations("LSCal");
+            string[] values = new string[6];
+            for (int i = 0; i < keys.Length && i < values.Length; i++)
+            {
+                values[i] = sportCalIni.Read(keys[i][0], keys[i][1]);
+            }
+            CBInfo = new CalibrationInfo
+            {
+                LS_W = values[0],
+                LS_H = values[1],
+                LS_Framespacing = values[2],
+                LS_Screenspacing = values[3],
+                image_W = values[4],
+                image_H = values[5],
+                content = File.Exists(sportCalIni.FilePath) ? File.ReadAllText(sportCalIni.FilePath) : ""
+            };
+            Save_Handler.SaveMSData(CBInfo);
+            string latestid = Save_Handler.GetLatestID("MS_Data");
+            Save_Handler.UpdateMetaFile("ID_CurrentCalFile", Convert.ToInt32(latestid));
+            labelCamID.Text = latestid;
+            TextImageW.Text = CBInfo.image_W;
+            TextImageH.Text = CBInfo.image_H;
+            TextFrameSpacing.Text = CBInfo.LS_Framespacing;
+        }
+        /// <summary>
+        /// Runs the linescan calibration program (MiscPaths LSCalibration, or G3LSCalibration for Gen3)
+        /// on its calibration INI and waits until it has written it.
+        /// </summary>
+        private void RunLSCalibration(bool gen3)
+        {
+            string program = gen3 ? "G3LSCalibration" : "LSCalibration";
+            IniFile calIni = gen3 ? g3lsSportsCalIni : sportsCalIniTemp;
+            foreach (string[] misc in Sim_Handler.GetAllMiscInfo())
+            {
+                if (misc[0] == program)
+                {
+                    Process.Start(path.GetFullPath(path.Combine(sysDrive, misc[1])), "\"" + calIni.FilePath + "\"").WaitForExit();
+                }
             }
         }
         private void RefreshSim_Model_CB()

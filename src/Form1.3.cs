@@ -1,12 +1,10 @@
-using TORBENIA_SysTool2.Properties;
-using Torbenia_technologies;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Diagnostics;
+using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
-using System.Management;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
@@ -728,6 +726,49 @@ namespace Systool3
                 LogError("Exception thrown at LoadandPopulateFromJSON " + jEx.Message, jEx.StackTrace, "1-204", false);
             }
         }
+        // Empty text is left out of the saved-data JSON.
+        private static string NoEmptyStrings(string text)
+        {
+            return string.IsNullOrEmpty(text) ? null : text;
+        }
+        private static double GrabandParseDouble(string text)
+        {
+            return double.TryParse(text, out double value) ? value : 0;
+        }
+        private static int GrabandParseInt(string text)
+        {
+            return int.TryParse(text, out int value) ? value : 0;
+        }
+
+        /// <summary>
+        /// Colours the "changes saved" labels; saveApplied5 (resync) and saveApplied6 (grab local)
+        /// take the colour only while whichOne names them, and stay the background colour otherwise.
+        /// </summary>
+        private void ModifySCLabelsThisWay(Color color)
+        {
+            label_changesSaved1.ForeColor = label_changesSaved2.ForeColor = label_changesSaved3.ForeColor = color;
+            label_changesSaved4.ForeColor = label_changesSaved5.ForeColor = loginErrorLabel.ForeColor = color;
+            saveApplied1.ForeColor = saveApplied2.ForeColor = saveApplied3.ForeColor = saveApplied4.ForeColor = color;
+            saveApplied5.ForeColor = whichOne == 5 ? color : BackColor;
+            saveApplied6.ForeColor = whichOne == 6 ? color : BackColor;
+        }
+        // Each tick moves the labels' colour a step towards the background; at the background the fade ends.
+        private void FadeSaveChanges_Tick(object sender, EventArgs e)
+        {
+            Color now = label_changesSaved1.ForeColor;
+            Color next = Color.FromArgb(FadeStep(now.R, BackColor.R), FadeStep(now.G, BackColor.G), FadeStep(now.B, BackColor.B));
+            ModifySCLabelsThisWay(next);
+            if (next.ToArgb() == BackColor.ToArgb())
+            {
+                FadeSaveChanges.Stop();
+                whichOne = 0;
+            }
+        }
+        private static int FadeStep(int from, int to)
+        {
+            return from + Math.Max(-10, Math.Min(10, to - from));
+        }
+
         private static string GetSoftwareVersion(string softwareKey)
         {
             string returnValue = "";

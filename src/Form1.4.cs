@@ -1,4 +1,3 @@
-using Bulky;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
@@ -9,7 +8,6 @@ using System.IO;
 using System.IO.Ports;
 using System.IO.Pipes;
 using System.Linq;
-using System.Management;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
@@ -22,33 +20,18 @@ using System.Windows.Forms;
 using Systool3;
 using Systool3.Containers;
 using Timer = System.Windows.Forms.Timer;
-using WindowsFirewallHelper;
-using WindowsFirewallHelper.Addresses;
-using WindowsFirewallHelper.FirewallAPIv1.Rules;
-using System.IO.Packaging;
-using System.Windows.Input;
-using System.Windows.Threading;
 using Label = System.Windows.Forms.Label;
-using System.Windows.Media;
-using System.Windows;
 using MessageBox = System.Windows.Forms.MessageBox;
-using System.Threading.Channels;
 using System.Media;
-using CommandLine;
 using System.Runtime.ExceptionServices;
-using SystoolIntegrated;
 using System.Net.Http;
-using Systool3.UserControls;
-using System.Windows.Interop;
 using Graphics = System.Drawing.Graphics;
 using Button = System.Windows.Forms.Button;
 using Point = System.Drawing.Point;
 using Application = System.Windows.Forms.Application;
 using TextBox = System.Windows.Forms.TextBox;
 using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
-using Ini;
 using System.Runtime.CompilerServices;
-using CCG_Library;
 using Microsoft.VisualBasic;
 using System.Security.Cryptography;
 
@@ -333,6 +316,70 @@ namespace Systool3
 
                 default:
                     return;
+            }
+        }
+
+        /// <summary>
+        /// Shows a save's values of one group ("sim", "tracks" or "ion") in that tab's fields; their
+        /// handlers then carry the values into currentChoice.
+        /// </summary>
+        private void OverwriteVisibleFields(SaveData sd, string group)
+        {
+            switch (group)
+            {
+                case ("sim"):
+                    if (sd.productLine == "Legacy") { Sim_Legacy_RB.Checked = true; }
+                    else if (sd.productLine == "Pro") { Sim_Pro_RB.Checked = true; }
+                    else if (sd.productLine == "Sport") { Sim_Sport_RB.Checked = true; }
+                    Sim_Model_CB.SelectedIndex = Sim_Model_CB.Items.IndexOf(sd.modelPos);
+                    Sim_Size_CB.SelectedIndex = Sim_Size_CB.Items.IndexOf(sd.sizePos);
+                    CBoxVersion.SelectedIndex = CBoxVersion.Items.IndexOf(sd.versPos);
+                    if (sd.simComp.StartsWith("Other"))
+                    {
+                        CBoxComputer.SelectedIndex = CBoxComputer.Items.IndexOf("Other");
+                        Sim_Computer_TxBx.Text = sd.simComp.Replace("Other - ", "");
+                    }
+                    else
+                    {
+                        CBoxComputer.SelectedIndex = CBoxComputer.Items.IndexOf(sd.simComp);
+                    }
+                    labelComputer.Text = sd.simComp;
+                    CBoxProjGroup.SelectedIndex = CBoxProjGroup.Items.IndexOf(sd.simProj1);
+                    if (sd.simProj1 == "Other") { textProjOther.Text = sd.simProj2; }
+                    else { CBoxProjSpec.SelectedIndex = CBoxProjSpec.Items.IndexOf(sd.simProj2); }
+                    CBoxSwingCata.SelectedIndex = CBoxSwingCata.Items.IndexOf(sd.simSC);
+                    break;
+
+                case ("tracks"):
+                    CBoxTrackType.SelectedIndex = CBoxTrackType.Items.IndexOf(sd.trackType);
+                    CBoxInterface.SelectedIndex = CBoxInterface.Items.IndexOf(sd.trackInterface);
+                    CBoxTrackSys.SelectedIndex = CBoxTrackSys.Items.IndexOf(sd.trackSystemType);
+                    TextFrameSpacing.Text = sd.frameSpacing;
+                    TextImageW.Text = sd.imageWidth;
+                    TextImageH.Text = sd.imageHeight;
+                    break;
+
+                case ("ion"):
+                    RadioButton ionRadio = sd.ionVersion == "ION1" ? radio_ion1 : sd.ionVersion == "ION2" ? radio_ion2 :
+                        sd.ionVersion == "ION2.5" ? radio_ion25 : sd.ionVersion == "ION3" ? radio_ion3 : radio_ionNone;
+                    ionRadio.Checked = true;
+                    TextTee2Screen.Text = sd.teeToScreen;
+                    TextIonHeight.Text = sd.ionHeight;
+                    if (sd.ionOrientation == "center") { Radio_Center.Checked = true; }
+                    else if (sd.ionOrientation == "dual") { Radio_Dual.Checked = true; }
+                    else if (sd.ionOrientation.StartsWith("single"))
+                    {
+                        Radio_Single.Checked = true;
+                        Radio_Left.Checked = sd.ionOrientation == "single_left";
+                        Radio_Right.Checked = sd.ionOrientation == "single_right";
+                    }
+                    TextClineOffset.Text = sd.ionOffset;
+                    (sd.cataEnabled ? cataEnableRadioButton : cataDisableRadioButton).Checked = true;
+                    cataCheckBox.Checked = sd.cataCheckerEnabled;
+                    (sd.ionEnabled ? ionEnableRadioButton : ionDisableRadioButton).Checked = true;
+                    CBoxPutting.SelectedIndex = CBoxPutting.Items.IndexOf(sd.puttingPos);
+                    text_Autodistance.Text = sd.puttingAmt;
+                    break;
             }
         }
 

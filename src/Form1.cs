@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Systool3.Containers;
-using Systool3.Structs;
 using System.Data;
 using System.Drawing;
 using System.IO;
@@ -16,7 +15,6 @@ using System.Xml;
 using System.Runtime.InteropServices;
 using System.Data.SQLite;
 using System.Net.Sockets;
-using System.Management;
 using Httpd = System.Net.Http;
 using System.Reflection;
 using System.Linq.Expressions;
@@ -24,8 +22,6 @@ using System.Drawing.Imaging;
 using System.Security.Policy;
 using System.Xml.Xsl;
 using Newtonsoft.Json.Linq;
-using static System.ComponentModel.Design.ObjectSelectorEditor;
-using Yaml2Json;
 using Newtonsoft.Json;
 using static Systool3.Form1;
 using Systool3.Handlers;
@@ -36,6 +32,7 @@ namespace Systool3
     {
         XmlDocument doc = new XmlDocument();
         FSToolboxSavedData fstsd = new FSToolboxSavedData();
+        string sysDrive = FileHelper.GetSystemDrive();
         string yamlDefaultPath = "";
         string registryDefaultPath = "";
         string imageDefaultPath = "";
@@ -637,6 +634,10 @@ namespace Systool3
                 TrackingWidth_Lbl2.Visible = Width_Inch_Lbl2.Visible = TrackingHeight_Lbl2.Visible = Height_Inch_Lbl2.Visible = true;
             }
             SavetoJSON();
+        }
+        private void PopulateTSComments()
+        {
+            richTextBox4.Lines = Save_Handler.LoadComments();
         }
 
         #endregion

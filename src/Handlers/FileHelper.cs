@@ -3,6 +3,7 @@
  * returns the path, or an empty string when the lookup fails.
  */
 using System;
+using System.IO;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Systool3.Handlers;
@@ -17,6 +18,11 @@ namespace Systool3.Handlers
         [DllImport("shell32.dll", EntryPoint = "SHGetKnownFolderPath")]
         private static extern int SHGetKnownFolderPath([MarshalAs(UnmanagedType.LPStruct)] Guid rfid, uint dwFlags,
             IntPtr hToken, out IntPtr pszPath);
+
+        // The Windows system drive (C:\): the SystemDrive environment variable with a separator.
+        public static string GetSystemDrive() {
+            return (Environment.GetEnvironmentVariable("SystemDrive") ?? "C:") + Path.DirectorySeparatorChar;
+        }
 
         public static string GetLocalLowDirectory() {
             IntPtr path = IntPtr.Zero;

@@ -487,7 +487,7 @@ namespace Systool3.Handlers
             string query = "SELECT Path FROM FileDirectory WHERE Type LIKE @p0";
             List<List<string>> result = executeQuery_MRow(query, "%" + type + "%");
 
-            string pathRoot = Path.GetPathRoot(Environment.SystemDirectory);
+            string pathRoot = FileHelper.GetSystemDrive();
             for(int i = 0; i < result.Count; i++)
             {
                 string fullPath = Path.Combine(pathRoot, result[i][0]);
