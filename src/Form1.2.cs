@@ -596,6 +596,7 @@ namespace Systool3
         /// </summary>
         private void LoadButtons(string type)
         {
+            buttonGroup = type;
             int count = Convert.ToInt32(Sim_Handler.GetButtonCount());
             bInfo = new ButtonInfo[count + 1];
             for (int i = 1; i <= count; i++)
@@ -659,6 +660,7 @@ namespace Systool3
             TextImageW.Text = CBInfo.image_W;
             TextImageH.Text = CBInfo.image_H;
             TextFrameSpacing.Text = CBInfo.LS_Framespacing;
+            PopulateOldSaves();
         }
         /// <summary>
         /// Runs the linescan calibration program (MiscPaths LSCalibration, or G3LSCalibration for Gen3)

@@ -323,6 +323,7 @@ namespace Systool3
                     savedChoice.getOverwrittenBy(currentChoice, "ion");
                     SetFSGolfSwingCatValue(currentChoice.cData.cataEnabled);
                 }
+                PopulateOldSaves();
                 if (labelSimID.Text != "xxxxx") new regsimid(this).SendSaveData(savedChoice, labelSimID.Text, loggedUser.userID.ToString());
                 else impendingSave = true;
             }

@@ -7,6 +7,8 @@ using System.Drawing;
 using System.IO;
 using System.IO.Ports;
 using System.IO.Pipes;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -88,7 +90,7 @@ namespace Systool3
                             }
                         }
                     }
-                    if (currentChoice.cData.trackType == "LINESCAN") {
+                    if (currentChoice.cData.trackType == "Linescan") {
                         if (TextImageH.Text == "0" || sportCalIni.Read("user name", "SYSTEM SETUP") == "demo")
                         {
                             DialogResult dialogResult;
@@ -213,7 +215,7 @@ namespace Systool3
             try
             {
                 Ping ping = new Ping();
-                var reply = ping.Send("8.8.8.8"); //Google DNS
+                var reply = ping.Send(System.Configuration.ConfigurationManager.AppSettings["OnlineCheckAddress"]);
                 return reply.Status == IPStatus.Success;
             }
             catch
@@ -984,6 +986,192 @@ namespace Systool3
                 FadeSaveChanges.Start();
                 return;
             }
+        }
+
+        private void button_Unlock_Click(object sender, EventArgs e)
+        {
+            loginErrorLabel.Text = "";
+            (new regsimid(this)).Login(textBoxTSInitials.Text, textBox_Access.Text);
+        }
+
+        private void LSCalButton_Click(object sender, EventArgs e)
+        {
+            RunLSCalibration(currentChoice.cData.trackType == "Gen3 Linescan");
+            if (sportCalIni.Read("user name", "SYSTEM SETUP") != "demo" && sportCalIni.Read("user name", "SYSTEM SETUP") != null)
+            {
+                StoreLSCalibration("LSCalButton_Click()");
+            }
+        }
+
+        private void LockToggle_Click(object sender, EventArgs e)
+        {
+            boxIsLocked = !boxIsLocked;
+            pictureLock.Image = boxIsLocked ? Properties.Resources.locked : Properties.Resources.locked2;
+            labelLock.Text = boxIsLocked ? "Locked" : "Unlocked";
+        }
+
+        /// <summary>
+        /// Starts the program of a control-panel button from ButtonTable. A program that already runs
+        /// is brought to the front instead, and nothing starts while the competing button's program
+        /// runs. The buttons then stay disabled for PreventClickForSeconds.
+        /// </summary>
+        private void mainButton_Click(object sender, EventArgs e)
+        {
+            string[] info = Sim_Handler.GetButtonInfo(((Button)sender).Name.Replace(buttonName, ""), buttonGroup);
+            if (info.Length == 0) { return; }
+            string exePath = Path.GetFullPath(Path.Combine(sysDrive, info[1]));
+            bool trackable = info[9] != "1";
+            if (info[5] != "" && info[5] != "0")
+            {
+                string[] competing = Sim_Handler.GetButtonInfo(info[5], buttonGroup);
+                if (competing.Length > 0 && processIsRunning(Path.GetDirectoryName(Path.GetFullPath(Path.Combine(sysDrive, competing[1]))), competing[4]))
+                {
+                    MessageBox.Show("Please close " + competing[0] + " before starting " + info[0] + ".");
+                    return;
+                }
+            }
+            if (trackable && processIsRunning(Path.GetDirectoryName(exePath), info[4]))
+            {
+                IntPtr handle = findProcess(Path.GetDirectoryName(exePath), info[4]).MainWindowHandle;
+                if (IsIconic(handle)) { ShowWindowAsync(handle, 9); }
+                SetForegroundWindow(handle);
+                return;
+            }
+            Process.Start(new ProcessStartInfo(exePath) { WorkingDirectory = Path.GetDirectoryName(exePath) });
+            if (info[3] != "")
+            {
+                string secondPath = Path.GetFullPath(Path.Combine(sysDrive, info[3]));
+                if (!processIsRunning(Path.GetDirectoryName(secondPath), info[7]))
+                {
+                    Process.Start(new ProcessStartInfo(secondPath) { WorkingDirectory = Path.GetDirectoryName(secondPath) });
+                }
+            }
+            DisButTimeCap = GrabandParseInt(info[6]);
+            if (DisButTimeCap > 0)
+            {
+                for (int i = 1; i < bInfo.Length; i++)
+                {
+                    Control button = groupBox5.Controls[buttonName + i];
+                    if (button != null) { button.Enabled = false; }
+                }
+                DisButTimer = 0;
+                DisableButtons.Start();
+            }
+        }
+
+        private void CBoxIniEdit_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (CBoxIniEdit.SelectedIndex < 0) { return; }
+            string file = iniPaths[CBoxIniEdit.SelectedIndex];
+            iniFileText = File.Exists(file) ? File.ReadAllText(file) : "";
+            richTextBox1.Text = iniFileText;
+            probablyChanged = false;
+        }
+
+        private void richTextBox1_TextChanged(object sender, EventArgs e)
+        {
+            probablyChanged = richTextBox1.Text != iniFileText;
+        }
+
+        /// <summary>
+        /// Lists the saves of each save table and the stored calibrations, newest first, keeping
+        /// their IDs in oldSavePos (sim, tracks, ion) and oldCalPos.
+        /// </summary>
+        private void PopulateOldSaves()
+        {
+            ComboBox[] boxes = { CBoxOldSavesSim, CBoxOldSavesTracks, CBoxOldSavesIon };
+            string[] tables = { "save_sim", "save_tracking", "save_ion" };
+            oldSavePos = new List<List<int>>();
+            for (int t = 0; t < boxes.Length; t++)
+            {
+                boxes[t].Items.Clear();
+                List<int> ids = new List<int>();
+                foreach (string[] save in Save_Handler.GetOldSaves(tables[t]))
+                {
+                    boxes[t].Items.Add(save[0] + " - " + save[1]);
+                    ids.Add(Convert.ToInt32(save[0]));
+                }
+                oldSavePos.Add(ids);
+            }
+            CBoxLSSaves.Items.Clear();
+            oldCalPos = new List<int>();
+            foreach (string[] cal in Save_Handler.GetOldCalFiles())
+            {
+                CBoxLSSaves.Items.Add(cal[0] + " - " + cal[1]);
+                oldCalPos.Add(Convert.ToInt32(cal[0]));
+            }
+        }
+
+        private void OldSaves_Click(object sender, EventArgs e)
+        {
+            switch (((Button)sender).Name)
+            {
+                case ("buttonOldSavesSim"):
+                    if (CBoxOldSavesSim.SelectedIndex < 0) { return; }
+                    RestoreOldSave(oldSavePos[0][CBoxOldSavesSim.SelectedIndex], "sim", "ID_CurrentSimSave", labelSimSaveID);
+                    break;
+                case ("buttonOldSavesTracks"):
+                    if (CBoxOldSavesTracks.SelectedIndex < 0) { return; }
+                    RestoreOldSave(oldSavePos[1][CBoxOldSavesTracks.SelectedIndex], "tracks", "ID_CurrentTracksSave", labelTracksSaveID);
+                    break;
+                case ("buttonOldSavesIon"):
+                    if (CBoxOldSavesIon.SelectedIndex < 0) { return; }
+                    RestoreOldSave(oldSavePos[2][CBoxOldSavesIon.SelectedIndex], "ion", "ID_CurrentIonSave", labelIonSaveID);
+                    break;
+                case ("buttonOldSaveslinescanCal"):
+                    if (CBoxLSSaves.SelectedIndex < 0) { return; }
+                    int calID = oldCalPos[CBoxLSSaves.SelectedIndex];
+                    File.WriteAllText(sportCalIni.FilePath, Save_Handler.GetCalibrationFile(calID.ToString()));
+                    CBInfo = Save_Handler.GetMSData(calID.ToString());
+                    string[][] keys = Sim_Handler.GetPathLocations("LSCal");
+                    CBInfo.LS_Screenspacing = sportCalIni.Read(keys[3][0], keys[3][1]);
+                    TextImageW.Text = CBInfo.image_W;
+                    TextImageH.Text = CBInfo.image_H;
+                    TextFrameSpacing.Text = CBInfo.LS_Framespacing;
+                    Save_Handler.UpdateMetaFile("ID_CurrentCalFile", calID);
+                    labelCamID.Text = calID.ToString();
+                    break;
+            }
+        }
+
+        private void RestoreOldSave(int id, string group, string metaColumn, Label idLabel)
+        {
+            SaveData sd = new SaveData();
+            if (group == "sim") { sd = Save_Handler.GetSimSave(id.ToString(), sd); }
+            else if (group == "tracks") { sd = Save_Handler.GetTracksSave(id.ToString(), sd); }
+            else { sd = Save_Handler.GetIonSave(id.ToString(), sd); }
+            OverwriteVisibleFields(sd, group);
+            Save_Handler.UpdateMetaFile(metaColumn, id);
+            idLabel.Text = id.ToString();
+            savedChoice.getOverwrittenBy(currentChoice, group);
+        }
+
+        private void TechNotes_Click(object sender, EventArgs e)
+        {
+            switch (((Button)sender).Name)
+            {
+                case ("addEntryButton"):
+                    if (richTextBox3.Text == "") { return; }
+                    Save_Handler.SaveComment(richTextBox3.Text);
+                    richTextBox3.Text = "";
+                    break;
+                case ("clearEntryButton"):
+                    richTextBox3.Text = "";
+                    return;
+                case ("hideEntryButton"):
+                    if (!Save_Handler.CommentIsHidden(textBoxTargetComment.Text))
+                    {
+                        Save_Handler.ToggleComment("hide", loggedUser.nameFirst, textBoxTargetComment.Text);
+                    }
+                    break;
+                case ("unhideEntryButton"):
+                    if (Save_Handler.CommentIsHidden(textBoxTargetComment.Text))
+                    {
+                        Save_Handler.ToggleComment("unhide", "", textBoxTargetComment.Text);
+                    }
+                    break;
+            }
+            PopulateTSComments();
         }
 
         private void LicenseTextFields_TextChanged(object sender, EventArgs e)

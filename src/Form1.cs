@@ -85,6 +85,7 @@ namespace Systool3
         public const int HT_CAPTION = 0x2;
 
         string buttonName = "mainButton";
+        string buttonGroup = "Pro";
         int countSID = 0;
         int whichOne;
 
@@ -423,6 +424,7 @@ namespace Systool3
                 InitializeGlobalVariables();
                 LoadBackgroundInfo();
                 PopulateTSComments();
+                PopulateOldSaves();
                 loadedFromJSON = false;
                 LoadSaveFile();
                 labelInImp2.Visible = true;

@@ -301,7 +301,7 @@ namespace Systool3
             {
                 // Opens the file in Notepad only when it exists; otherwise the user is asked to
                 // save all tabs first.
-                Process.Start("notepad.exe", path);
+                Process.Start("notepad.exe", "\"" + path + "\"");
             }
             else
             {
