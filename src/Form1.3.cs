@@ -232,7 +232,7 @@ namespace Systool3
             }
 
 
-            if (File.Exists(Sim_Handler.GetDirectoryInfo("Main", "XML2")[0][0]))
+            if (File.Exists(Path.GetFullPath(Path.Combine(sysDrive, Sim_Handler.GetDirectoryInfo("Main", "XML2")[0][0]))))
             {
                  // initialize the list of strings
                 dspXMLres.Clear();
@@ -537,6 +537,7 @@ namespace Systool3
                                 break;
                             case "XML2":
 
+                                v = 1;
                                 for (int q = 0; q < dspXMLres.Count; q++)
                                 {
                                     ic.Add(dspXMLres[q]);

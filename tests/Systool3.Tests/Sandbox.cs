@@ -49,6 +49,8 @@ namespace Systool3.Tests
         {
             Form?.Dispose();
             Form = new Form1();
+            Form.Show();
+            Application.DoEvents();
             return Form;
         }
 
@@ -92,7 +94,15 @@ namespace Systool3.Tests
         public static SaveInfo Current(this Form1 form) => form.Get<SaveInfo>("currentChoice");
         public static SaveInfo Saved(this Form1 form) => form.Get<SaveInfo>("savedChoice");
 
-        public static void Click(this Form1 form, string button) => form.C<Button>(button).PerformClick();
+        /// <summary>Clicks a button as a user does: on its own tab.</summary>
+        public static void Press(this Form1 form, string button)
+        {
+            Control page = form.C<Button>(button);
+            while (!(page is TabPage)) page = page.Parent;
+            form.C<TabControl>("TabControl_Main").SelectedTab = (TabPage)page;
+            Application.DoEvents();
+            form.C<Button>(button).PerformClick();
+        }
         public static void Pick(this Form1 form, string combo, string item)
         {
             ComboBox box = form.C<ComboBox>(combo);
