@@ -4,7 +4,7 @@
 set -e
 cd "$(dirname "$0")/.."
 sh stubs/build.sh
-dotnet build -v q -nologo src/Systool3.csproj >/dev/null
+flock /tmp/systool3-tests.lock dotnet build -v q -nologo src/Systool3.csproj >/dev/null
 RUN="${RUN:-$PWD/run}"
 mkdir -p "$RUN"
 [ -d "$RUN/drive" ] || cp -r stubs/drive "$RUN/drive"
