@@ -160,9 +160,9 @@ namespace Systool3
                         {
                             ionDisableRadioButton.Checked = true;
                         }
-                        cataCheckBox.Checked = Convert.ToBoolean(TORBENIASimSet.Read("SwingCatalystPrompt", "Extras"));
                         cataEnableRadioButton.Checked = Convert.ToBoolean(TORBENIASimSet.Read("SwingCatalyst", "Extras"));
                         cataDisableRadioButton.Checked = !Convert.ToBoolean(TORBENIASimSet.Read("SwingCatalyst", "Extras"));
+                        cataCheckBox.Checked = Convert.ToBoolean(TORBENIASimSet.Read("SwingCatalystPrompt", "Extras"));
                         simParams_FScore_ChBx.Checked = SimParms.Read("ShotDetector", "SimParameters") == "TORBENIA_INPUT_MONITOR";
                         break;
                     case ("license"):
@@ -237,12 +237,14 @@ namespace Systool3
             /// Check for S2, 
             if (input.Contains("S2"))
             {
+                Sim_Pro_RB.Checked = true;
                 Sim_Model_CB.SelectedIndex = Sim_Model_CB.FindString("S205");
                 return;
             }
             /// Check for S4
             if (input.Contains("S4"))
             {
+                Sim_Pro_RB.Checked = true;
                 if (input.Contains("W"))
                 {
                     Sim_Model_CB.SelectedIndex = Sim_Model_CB.FindString("S425");
@@ -440,7 +442,7 @@ namespace Systool3
             string holder = path.GetFullPath(path.Combine(sysDrive, loc));
             if (!File.Exists(holder))
             {
-                if (File.Exists(imageDefaultPath))
+                if (File.Exists(path.Combine(sysDrive, imageDefaultPath)))
                 {
                     return path.GetFullPath(path.Combine(sysDrive, imageDefaultPath));
                 }
@@ -691,6 +693,7 @@ namespace Systool3
             Sim_Centermount_ChBx.Checked = false;
             Sim_Centermount_ChBx.Visible = false;
             currentChoice.cData.modelPos = "";
+            fstsd.SimModelCB = "";
             currentChoice.cData.sizePos = "";
             currentChoice.cData.versPos = "";
             Sim_Model_CB.Items.Clear();

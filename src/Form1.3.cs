@@ -49,8 +49,8 @@ namespace Systool3
                 fstsd.ProjectorModel = NoEmptyStrings(CBoxProjSpec.Text);
                 fstsd.ProjectorBrand = NoEmptyStrings(CBoxProjGroup.Text);
                 fstsd.ProjectorOther = NoEmptyStrings(textProjOther.Text);
-                fstsd.TrackingWidth = GrabandParseDouble(defaultResults[2]) - double.Parse(defaultResults[14]);
-                fstsd.TrackingHeight = GrabandParseDouble(defaultResults[3]) - double.Parse(defaultResults[15]);
+                fstsd.TrackingWidth = GrabandParseDouble(defaultResults?[2]) - GrabandParseDouble(defaultResults?[14]);
+                fstsd.TrackingHeight = GrabandParseDouble(defaultResults?[3]) - GrabandParseDouble(defaultResults?[15]);
                 fstsd.TrackingType = NoEmptyStrings(CBoxTrackType.Text);
                 fstsd.Interface = NoEmptyStrings(CBoxInterface.Text);
                 fstsd.TrackingSystem = NoEmptyStrings(CBoxTrackSys.Text);
@@ -65,8 +65,8 @@ namespace Systool3
                 fstsd.UseFsCore = simParams_FScore_ChBx.Checked;
                 fstsd.PuttingState = NoEmptyStrings(CBoxPutting.Text);
                 fstsd.PuttingAmount = GrabandParseDouble(text_Autodistance.Text);
-                fstsd.TeeToScreen = double.Parse(TextTee2Screen.Text);
-                fstsd.IonOffset = double.Parse(TextClineOffset.Text);
+                fstsd.TeeToScreen = GrabandParseDouble(TextTee2Screen.Text);
+                fstsd.IonOffset = GrabandParseDouble(TextClineOffset.Text);
                 fstsd.CataEnabled = currentChoice.cData.cataEnabled;
                 fstsd.CataCheckerEnabled = cataCheckBox.Checked;
                 fstsd.IonCamera = ionEnableRadioButton.Checked;
@@ -728,10 +728,10 @@ namespace Systool3
                 LogError("Exception thrown at LoadandPopulateFromJSON " + jEx.Message, jEx.StackTrace, "1-204", false);
             }
         }
-        // Empty text is left out of the saved-data JSON.
+        // Text for the saved-data JSON is never null: LoadandPopulatewithJSONFile looks it up in the boxes.
         private static string NoEmptyStrings(string text)
         {
-            return string.IsNullOrEmpty(text) ? null : text;
+            return text ?? "";
         }
         private static double GrabandParseDouble(string text)
         {

@@ -714,6 +714,7 @@ namespace Systool3
 
         private void IonIonOffset_CheckedChanged(object sender, EventArgs e)
         {
+            if (!((RadioButton)sender).Checked) { return; }
             switch (((RadioButton)sender).Name)
             {
                 case ("Radio_Center"):
@@ -1012,7 +1013,7 @@ namespace Systool3
 
         /// <summary>
         /// Starts the program of a control-panel button from ButtonTable. A program that already runs
-        /// is brought to the front instead, and nothing starts while the competing button's program
+        /// is brought to the front instead, and nothing starts while the competing program (MiscPaths)
         /// runs. The buttons then stay disabled for PreventClickForSeconds.
         /// </summary>
         private void mainButton_Click(object sender, EventArgs e)
@@ -1023,8 +1024,8 @@ namespace Systool3
             bool trackable = info[9] != "1";
             if (info[5] != "" && info[5] != "0")
             {
-                string[] competing = Sim_Handler.GetButtonInfo(info[5], buttonGroup);
-                if (competing.Length > 0 && processIsRunning(Path.GetDirectoryName(Path.GetFullPath(Path.Combine(sysDrive, competing[1]))), competing[4]))
+                string[] competing = Sim_Handler.GetMiscInfo(info[5]);
+                if (competing.Length > 0 && processIsRunning(Path.GetDirectoryName(Path.GetFullPath(Path.Combine(sysDrive, competing[1]))), competing[0]))
                 {
                     MessageBox.Show("Please close " + competing[0] + " before starting " + info[0] + ".");
                     return;
@@ -1148,6 +1149,8 @@ namespace Systool3
 
         private void TechNotes_Click(object sender, EventArgs e)
         {
+            // Hide and Unhide act only on a note the history lists ("<ID>- ...").
+            if (((Button)sender).Name.Contains("hideEntry") && !richTextBox4.Lines.Any(line => line.StartsWith(textBoxTargetComment.Text + "- "))) { return; }
             switch (((Button)sender).Name)
             {
                 case ("addEntryButton"):

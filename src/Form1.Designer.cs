@@ -462,6 +462,7 @@ namespace Systool3
             this.groupBox5.Name = "groupBox5";
             this.groupBox5.Size = new Size(272, 238);
             this.groupBox5.Text = "Control panel";
+            this.groupBox5.Enabled = false;
             this.mainButton5.Location = new Point(8, 92);
             this.mainButton5.Name = "mainButton5";
             this.mainButton5.Size = new Size(120, 27);
@@ -1437,7 +1438,6 @@ namespace Systool3
             this.Sim_InsideImperial_Lbl.Location = new Point(8, 22);
             this.Sim_InsideImperial_Lbl.Name = "Sim_InsideImperial_Lbl";
             this.Sim_InsideImperial_Lbl.Text = "";
-            this.Sim_InsideImperial_Lbl.Visible = false;
             this.groupBox14.Controls.Add(this.TrackingSimLabel);
             this.groupBox14.Controls.Add(this.labelInImp2);
             this.groupBox14.Controls.Add(this.labelInMet2);
@@ -1461,7 +1461,6 @@ namespace Systool3
             this.labelInImp2.Location = new Point(8, 50);
             this.labelInImp2.Name = "labelInImp2";
             this.labelInImp2.Text = "";
-            this.labelInImp2.Visible = false;
             this.groupBox13.Controls.Add(this.label16);
             this.groupBox13.Controls.Add(this.CBoxTrackType);
             this.groupBox13.Controls.Add(this.label17);

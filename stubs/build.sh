@@ -14,9 +14,19 @@ fi
 ln -sf libwinapi.so bin/libuser32.so
 ln -sf libwinapi.so bin/libshell32.so
 
-for name in regedit notepad lscal; do
-    if stale bin/$name.exe $name.cs; then
-        mcs -nologo -out:bin/$name.exe $name.cs
+if stale bin/lscal.exe lscal.cs; then
+    mcs -nologo -out:bin/lscal.exe lscal.cs
+fi
+# regedit.exe and notepad.exe are started by bare name: Mono finds a managed .exe on PATH but then runs
+# "mono <bare name>" from the caller's folder. So on PATH they are scripts that run bin/managed/<name>.exe.
+mkdir -p bin/managed
+for name in regedit notepad; do
+    if stale bin/managed/$name.exe $name.cs; then
+        mcs -nologo -out:bin/managed/$name.exe $name.cs
+    fi
+    if stale bin/$name.exe build.sh; then
+        printf '#!/bin/sh\nexec mono "$(dirname "$0")/managed/%s.exe" "$@"\n' $name > bin/$name.exe.tmp
+        chmod +x bin/$name.exe.tmp && mv bin/$name.exe.tmp bin/$name.exe
     fi
 done
 if stale bin/launcher launcher.c; then

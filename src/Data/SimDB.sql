@@ -277,10 +277,10 @@ INSERT INTO FileSaveLoadList (Type, ValueName, DefaultVal, GlobalValName) VALUES
 INSERT INTO File_index (Type, Count) VALUES ('Ini', 3), ('XML', 1);
 
 INSERT INTO MultisportInfo (Name, GameID, Active, ShowInTool, StoreInXML) VALUES
-('Baseball Batting', 1201, 1, 1, 1),
-('Soccer Goalie', 1305, 1, 1, 0),
-('Hockey Shooter', 1410, 1, 0, 0),
-('Football Passing', 1502, 0, 1, 1);
+('Baseball Batting', 1, 1, 1, 1),
+('Soccer Goalie', 5, 1, 1, 0),
+('Hockey Shooter', 10, 1, 0, 0),
+('Football Passing', 2, 0, 1, 1);
 
 INSERT INTO TORBENIASports (ID, GameTitle, FolderMain, FolderSecond, GameIniDefault, ConsetDefault) VALUES
 (1, 'Baseball Batting', 'Sports\Baseball', 'Data', 'difficulty=normal', 'pitch'),

@@ -55,9 +55,9 @@ namespace Systool3.Handlers {
                 new FileStream(logFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite).Close();
             }
 
-            // Opened in append mode, so a second logger started within the same second adds to the
-            // existing file instead of truncating it.
-            sw = new StreamWriter(logFilePath, true);
+            // Opened in append mode and shared, so a second logger started within the same second adds
+            // to the existing file instead of truncating it.
+            sw = new StreamWriter(new FileStream(logFilePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite));
 
             // Start a queue thread
             runQueueThread = true;
