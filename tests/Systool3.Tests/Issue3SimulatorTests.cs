@@ -15,13 +15,7 @@ namespace Systool3.Tests
         // An earlier tracking save: the sim tab's Apply writes the YAML only when one exists.
         static void TrackingSaved(Sandbox sb) => sb.Sql("saveDB.db", "INSERT INTO save_tracking (SaveName) VALUES ('t'); UPDATE SaveRefSheet SET ID_CurrentTracksSave = '1'");
 
-        // Each Form1 opens a log file named by the second it starts in; two in one second collide.
-        static Form1 Start(Sandbox sb)
-        {
-            int second = DateTime.Now.Second;
-            while (DateTime.Now.Second == second) System.Threading.Thread.Sleep(10);
-            return sb.Start();
-        }
+        static Form1 Start(Sandbox sb) => sb.Start();
 
         static Form1 Choose(Form1 f, string model, string size = null)
         {

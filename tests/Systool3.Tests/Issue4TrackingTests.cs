@@ -13,12 +13,7 @@ namespace Systool3.Tests
 
         static string Ini(Sandbox sb, string file, string key, string section) => new IniFile(sb.File_(file)).Read(key, section);
 
-        // The program's log file is named by the second it starts in and stays open: start each form in a new second.
-        static Sandbox New(bool start = true)
-        {
-            System.Threading.Thread.Sleep(1001 - DateTime.Now.Millisecond);
-            return new Sandbox(start);
-        }
+        static Sandbox New(bool start = true) => new Sandbox(start);
 
         static Form1 Choose(Sandbox sb, string line, string model, string size, string version = null)
         {

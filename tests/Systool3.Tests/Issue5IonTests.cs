@@ -15,11 +15,6 @@ namespace Systool3.Tests
         const string SimSettings = "ProgramData/Teebox Simworks/Sim Settings/torbenia_sim_settings.ini";
         const string FsGolf = "Users/tech/AppData/LocalLow/Full Swing/FS Golf/FSGolf_config.ini";
 
-        public Issue5IonTests()
-        {
-            string logs = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/Northwind Simulation/Logs/systool3_";
-            while (File.Exists(logs + DateTimeOffset.Now.ToString("yyyy-MM-dd--HH-mm-ss") + ".txt")) System.Threading.Thread.Sleep(50);
-        }
 
         // Pro S405 A: ion 2.5, offset 21, tee-to-screen 132, putting All.
         static Form1 Pro(Sandbox sb)

@@ -13,12 +13,6 @@ namespace Systool3.Tests
 {
     public class Issue6LicenseTests
     {
-        // Form1 holds its log file, named by the second, open: wait for a second with no log file.
-        public Issue6LicenseTests()
-        {
-            string logs = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/Northwind Simulation/Logs/systool3_";
-            while (File.Exists(logs + DateTimeOffset.Now.ToString("yyyy-MM-dd--HH-mm-ss") + ".txt")) System.Threading.Thread.Sleep(50);
-        }
 
         // The Sim ID stand-in on a copy of its data file, at the port of the test App.config.
         sealed class SimServer : IDisposable

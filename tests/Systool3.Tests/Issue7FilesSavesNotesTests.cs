@@ -15,12 +15,6 @@ namespace Systool3.Tests
         const string MSLS = @"ProgramData\Teebox Simworks\Linescan\MSLS_calibration.ini";
         const string Measured = @"Program Files\Teebox Simworks\Linescan\measured.ini";
 
-        // Form1's log file is named by the second: wait for a new second before the next form.
-        public Issue7FilesSavesNotesTests()
-        {
-            string logs = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/Northwind Simulation/Logs/systool3_";
-            while (File.Exists(logs + DateTimeOffset.Now.ToString("yyyy-MM-dd--HH-mm-ss") + ".txt")) System.Threading.Thread.Sleep(50);
-        }
 
         static void ChooseSim(Form1 f, string model, string size)
         {
