@@ -1034,6 +1034,7 @@ namespace Systool3
             this.textBox_Access.Location = new Point(248, 10);
             this.textBox_Access.Name = "textBox_Access";
             this.textBox_Access.Size = new Size(90, 23);
+            this.textBox_Access.UseSystemPasswordChar = true;
             this.textBox_Access.KeyDown += new KeyEventHandler(this.textBox_Access_KeyDown);
             this.PW_Login_Lbl.AutoSize = true;
             this.PW_Login_Lbl.Location = new Point(178, 10);
