@@ -625,10 +625,14 @@ namespace Systool3
         }
         private void ReenableButtons()
         {
+            EnablePanelButtons(true);
+        }
+        private void EnablePanelButtons(bool enabled)
+        {
             for (int i = 1; bInfo != null && i < bInfo.Length; i++)
             {
                 Control button = groupBox5.Controls[buttonName + i];
-                if (button != null) { button.Enabled = true; }
+                if (button != null) { button.Enabled = enabled; }
             }
         }
 

@@ -1050,11 +1050,7 @@ namespace Systool3
             DisButTimeCap = GrabandParseInt(info[6]);
             if (DisButTimeCap > 0)
             {
-                for (int i = 1; i < bInfo.Length; i++)
-                {
-                    Control button = groupBox5.Controls[buttonName + i];
-                    if (button != null) { button.Enabled = false; }
-                }
+                EnablePanelButtons(false);
                 DisButTimer = 0;
                 DisableButtons.Start();
             }

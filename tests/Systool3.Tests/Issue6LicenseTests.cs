@@ -1,9 +1,6 @@
 using System;
-using System.Configuration;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Systool3.Containers;
@@ -13,27 +10,6 @@ namespace Systool3.Tests
 {
     public class Issue6LicenseTests
     {
-
-        // The Sim ID stand-in on a copy of its data file, at the port of the test App.config.
-        sealed class SimServer : IDisposable
-        {
-            public readonly string Data;
-            Process process;
-
-            public SimServer(string dir, string data = null)
-            {
-                Data = Path.Combine(dir, "simid_data.json");
-                File.WriteAllText(Data, data ?? File.ReadAllText(Path.Combine(Sandbox.Repo, "stubs", "simid_data.json")));
-                int port = new Uri(ConfigurationManager.AppSettings["SimIdServerUrl"]).Port;
-                process = Process.Start(new ProcessStartInfo("python3", "'" + Path.Combine(Sandbox.Repo, "stubs", "simid_server.py") + "' " + port + " '" + Data + "'") { UseShellExecute = false });
-                FormAccess.WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch { return false; } });
-            }
-
-            public JArray Sims => (JArray)JObject.Parse(File.ReadAllText(Data))["sims"];
-
-            public void Dispose() { if (!process.HasExited) { process.Kill(); process.WaitForExit(); } }
-        }
-
         // Saving needs a simulator's default values.
         static void PickSim(Form1 f)
         {

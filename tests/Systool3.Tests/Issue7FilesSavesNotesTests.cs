@@ -1,9 +1,6 @@
 using System;
-using System.Configuration;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using Xunit;
 
@@ -103,13 +100,8 @@ namespace Systool3.Tests
             using (var sb = new Sandbox())
             {
                 Form1 f = sb.Form;
-                string data = Path.Combine(sb.Dir, "simid_data.json");
-                File.Copy(Path.Combine(Sandbox.Repo, "stubs", "simid_data.json"), data);
-                int port = new Uri(ConfigurationManager.AppSettings["SimIdServerUrl"]).Port;
-                Process server = Process.Start(new ProcessStartInfo("python3", "'" + Path.Combine(Sandbox.Repo, "stubs", "simid_server.py") + "' " + port + " '" + data + "'") { UseShellExecute = false });
-                try
+                using (new SimServer(sb.Dir))
                 {
-                    FormAccess.WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch { return false; } });
                     f.C<TextBox>("textBoxTSInitials").Text = "tech1";
                     f.C<TextBox>("textBox_Access").Text = "putt4birdie";
                     f.Press("button_Unlock");
@@ -133,7 +125,6 @@ namespace Systool3.Tests
                     f.Press("unhideEntryButton");
                     Assert.EndsWith("replaced projector bulb", history.Lines[0]);
                 }
-                finally { server.Kill(); server.WaitForExit(); }
             }
         }
 
