@@ -201,10 +201,10 @@ namespace Systool3
         private void DetermineSystem(string input)
         {
             IniFile inf = new IniFile(Path.Combine(sysDrive, "ProgramData", "Teebox Simworks", "Sim Settings", "Ion_vDLL", "local_torbenia_config.ini"));
-            Sim_Legacy_RB.Select();
+            Sim_Legacy_RB.Checked = true;
             if (inf.Read("dllname", "TORBENIATrackMaster") == "fsglibLinescan.dll")
             {
-                Sim_Sport_RB.Select();
+                Sim_Sport_RB.Checked = true;
                 if (input.Contains("S2"))
                 {
                     Sim_Model_CB.SelectedIndex = Sim_Model_CB.FindString("S101");
@@ -223,7 +223,7 @@ namespace Systool3
             }
             if (input.Contains("Size"))
             {
-                Sim_Legacy_RB.Select();
+                Sim_Legacy_RB.Checked = true;
                 if (input.Contains("W"))
                 {
                     Sim_Model_CB.SelectedIndex = Sim_Model_CB.FindString("S825");
@@ -820,16 +820,16 @@ namespace Systool3
                     switch (defaultResults[24])
                     {
                         case ("3.0"):
-                            radio_ion3.Select();
+                            radio_ion3.Checked = true;
                             break;
                         case ("2.5"):
-                            radio_ion25.Select();
+                            radio_ion25.Checked = true;
                             break;
                         case ("2.0"):
-                            radio_ion2.Select();
+                            radio_ion2.Checked = true;
                             break;
                         case ("1.0"):
-                            radio_ion1.Select();
+                            radio_ion1.Checked = true;
                             break;
                     }
                     Sim_Centermount_ChBx.Checked = defaultResults[8] == "Yes";

@@ -293,11 +293,14 @@ namespace Systool3
 
                 case ("cancelButtonTracks"):
                     OverwriteVisibleFields(savedChoice.cData, "tracks");
+                    text_posX.Text = savedChoice.dsp_wall;
+                    text_posY.Text = savedChoice.dsp_ceil;
                     currentChoice.getOverwrittenBy(savedChoice, "tracks");
                     return;
 
                 case ("cancelButtonIon"):
                     OverwriteVisibleFields(savedChoice.cData, "ion");
+                    simParams_FScore_ChBx.Checked = savedChoice.cData.useFsCore;
                     currentChoice.getOverwrittenBy(savedChoice, "ion");
                     return;
 
@@ -1067,7 +1070,7 @@ namespace Systool3
 
         private void richTextBox1_TextChanged(object sender, EventArgs e)
         {
-            probablyChanged = richTextBox1.Text != iniFileText;
+            probablyChanged = CBoxIniEdit.SelectedIndex >= 0 && richTextBox1.Text != iniFileText;
         }
 
         /// <summary>
@@ -1141,6 +1144,7 @@ namespace Systool3
             Save_Handler.UpdateMetaFile(metaColumn, id);
             idLabel.Text = id.ToString();
             savedChoice.getOverwrittenBy(currentChoice, group);
+            SavetoJSON();
         }
 
         private void TechNotes_Click(object sender, EventArgs e)

@@ -200,6 +200,13 @@ namespace Systool3
                                                     CBoxTrackSys.Enabled = true;
                                                 }
                                             }
+                                            // A Sport version reads its calibration INI; any other
+                                            // product line reads it with a linescan type.
+                                            if (currentChoice.cData.productLine != "Sport" && (flag11 || currentChoice.cData.trackType.Equals("Gen3 Linescan"))
+                                                && sportCalIni.Read("user name", "SYSTEM SETUP") != "demo" && sportCalIni.Read("user name", "SYSTEM SETUP") != null)
+                                            {
+                                                StoreLSCalibration("DropDown_IndexChanged() - linescan track type");
+                                            }
                                             // Runs after all dependent boxes are set and disabled,
                                             // so it sees the final tracking setup.
                                             ControlPanelVisibility();

@@ -34,7 +34,7 @@ namespace Systool3
         public string trackSizeW = "0", trackSizeH = "0", trackWRemoval = "0", trackHRemoval = "0";
         public string dsp_wall = "", dsp_ceil = "";
         public string ionPutt = "", ionShortPutt = "";
-        public string MSSysLic = "", MSGameLic = "", SimNameLic = "", TVIDLic = "", SFIDLic = "", simIDLic = "";
+        public string MSSysLic = "", MSGameLic = "", SimNameLic = "", TVIDLic = "", SFIDLic = "", simIDLic = "xxxxx";
 
         static readonly string[] simFields = { "saveNameSim", "modelPos", "sizePos", "versPos", "productLine", "simComp", "simProj1", "simProj2", "simSC" };
         static readonly string[] simInfo = { "DSPVers", "DSPType", "isTORBENIA", "trackingSize", "custFolderName", "trackSizeW", "trackSizeH", "trackWRemoval", "trackHRemoval" };

@@ -61,6 +61,16 @@ namespace Systool3.Tests
                 Assert.Equal("All|Optivex|OV-450 4K|1 Camera|DSP 2.5|Gen 2, Black|DSP",
                     Text(f, "CBoxPutting", "CBoxProjGroup", "CBoxProjSpec", "CBoxSwingCata", "CBoxInterface", "CBoxTrackSys", "CBoxTrackType"));
                 Assert.Equal("N405B|B|Infrared", f.Current().custFolderName + "|" + f.Current().cData.sizePos + "|" + f.Current().cData.versPos);
+                // A version ticks its own ion version, which Apply keeps in the saved-data JSON.
+                f.Pick("CBoxVersion", "Gen3");
+                Assert.Equal("True|26", f.C<RadioButton>("radio_ion3").Checked + "|" + Text(f, "TextClineOffset"));
+                f.C<RadioButton>("Sim_Legacy_RB").Checked = true;
+                f.Pick("Sim_Model_CB", "S825");
+                Assert.Equal("Classic|True", Text(f, "CBoxVersion") + "|" + f.C<RadioButton>("radio_ion1").Checked);
+                f.Pick("CBoxComputer", "Performance Tower");
+                Assert.Equal("Performance Tower", Text(f, "labelComputer"));
+                f.Press("applyButtonSim");
+                Assert.Contains("\"IonVersion\": \"ION1\"", File.ReadAllText(f.fsToolBoxSavedData));
             }
         }
 
@@ -227,6 +237,13 @@ namespace Systool3.Tests
                 Form1 f = Start(sb);
                 Assert.Equal("Pro|S405|B|Infrared", f.Current().cData.productLine + "|" + Text(f, "Sim_Model_CB", "Sim_Size_CB", "CBoxVersion"));
                 Assert.Equal("S405B|N405B", f.Current().trackingSize + "|" + f.Current().custFolderName);
+                // The linescan library makes it a Sport system.
+                Sandbox.ResetMachineState();
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Sandbox.RegKey).SetValue("SizeName", "S105B");
+                string dll = sb.File_(@"ProgramData\Teebox Simworks\Sim Settings\Ion_vDLL\local_torbenia_config.ini");
+                File.WriteAllText(dll, File.ReadAllText(dll).Replace("fsglib.dll", "fsglibLinescan.dll"));
+                f = Start(sb);
+                Assert.Equal("Sport|S105|B", f.Current().cData.productLine + "|" + Text(f, "Sim_Model_CB", "Sim_Size_CB"));
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -98,6 +99,20 @@ namespace Systool3.Tests
         }
 
         [Fact]
+        public void CalibratedGen3KeepsItsCalibrationAtTheNextStart()
+        {
+            using (var sb = New())
+            {
+                Form1 f = Choose(sb, "Pro", "S405", "A", "Gen3");
+                f.Press("applyButtonSim");
+                FormAccess.Answer(DialogResult.OK, () => f.Press("applyButtonTracks"));
+                f = sb.Start();
+                f.Press("applyButtonTracks");
+                Assert.Equal("118.5|96.2|14.5", string.Join("|", new[] { "Tracking Width", "Tracking Height", "Screen Spacing" }.Select(k => Ini(sb, SimSettings, k, "TORBENIA Sim Settings"))));
+            }
+        }
+
+        [Fact]
         public void CalibrateButtonRunsCalibrationAndStoresIt()
         {
             using (var sb = New())
@@ -138,14 +153,17 @@ namespace Systool3.Tests
             {
                 Form1 f = Choose(sb, "Pro", "S405", "A");
                 f.C<TextBox>("TextFrameSpacing").Text = "3.5";
+                f.C<TextBox>("text_posX").Text = "2";
                 f.Press("applyButtonTracks");
                 f.C<TextBox>("TextFrameSpacing").Text = "2.0";
+                f.C<TextBox>("text_posX").Text = "9";
                 f.C<TextBox>("TextImageW").Text = "150";
                 f.Pick("CBoxTrackSys", "Gen 2, Silver");
                 f.Press("cancelButtonTracks");
                 Assert.Equal("3.5", f.C<TextBox>("TextFrameSpacing").Text);
                 Assert.Equal("168", f.C<TextBox>("TextImageW").Text);
                 Assert.Equal("Gen 2, Black", f.C<ComboBox>("CBoxTrackSys").Text);
+                Assert.Equal("2", f.C<TextBox>("text_posX").Text);
                 Assert.True(f.Current().compare(f.Saved(), "tracks"));
             }
         }

@@ -176,7 +176,9 @@ namespace Systool3.Tests
                 Type(f, "TextTee2Screen", "111");
                 f.Pick("CBoxPutting", "Off");
                 Check(f, "cataDisableRadioButton");
+                f.C<CheckBox>("simParams_FScore_ChBx").Checked = true;
                 f.Press("cancelButtonIon");
+                Assert.False(f.C<CheckBox>("simParams_FScore_ChBx").Checked);
                 Assert.Equal((true, true, "21", "132", "All", true), (Is(f, "radio_ion25"), Is(f, "Radio_Dual"),
                     Offset(f), Text(f, "TextTee2Screen"), f.C<ComboBox>("CBoxPutting").Text, Is(f, "cataEnableRadioButton")));
                 Assert.True(f.Current().compare(f.Saved(), "ion"));

@@ -101,6 +101,7 @@ namespace Systool3.Tests
                 f.Press("cancelButtonLicense");
                 Assert.Equal("SYS-OLD", f.C<TextBox>("textBox_sysLic").Text);
                 Assert.Equal("Bay 1", f.C<TextBox>("textSimName").Text);
+                Assert.Equal("xxxxx", f.C<Label>("labelSimID").Text);
             }
         }
 

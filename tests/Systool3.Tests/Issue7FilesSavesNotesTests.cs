@@ -28,6 +28,9 @@ namespace Systool3.Tests
                 Form1 f = sb.Form;
                 ChooseSim(f, "S405", "B"); // Apply ends in SavetoJSON, which needs a chosen version (defaultResults)
                 RichTextBox box = f.C<RichTextBox>("richTextBox1");
+                box.Text = "typed before choosing a file";
+                f.Press("applyButtonOtherFile");
+                Assert.False(f.Get<bool>("probablyChanged"));
                 f.Pick("CBoxIniEdit", "SimParams.ini");
                 Assert.Contains("SimScreenHeight=114", box.Text);
 
@@ -67,6 +70,8 @@ namespace Systool3.Tests
                 Assert.Equal("S405", f.Current().cData.modelPos);
                 Assert.Equal("1", f.C<Label>("labelSimSaveID").Text);
                 Assert.Equal("1", sb.Sql("saveDB.db", "SELECT ID_CurrentSimSave FROM SaveRefSheet"));
+                f = sb.Start();
+                Assert.Equal("S405|B", f.C<ComboBox>("Sim_Model_CB").Text + "|" + f.C<ComboBox>("Sim_Size_CB").Text);
             }
         }
 
