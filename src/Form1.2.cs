@@ -772,7 +772,7 @@ namespace Systool3
         {
             Sim_ShowYaml_Btn.Visible = false;
             CBoxVersion.Items.Clear();
-            if (Sim_Model_CB.SelectedIndex > -1)
+            if (Sim_Size_CB.SelectedIndex > -1)
             {
                 fstsd.SimSizeCB = Sim_Size_CB.SelectedItem.ToString();
                 currentChoice.cData.sizePos = Sim_Size_CB.SelectedItem.ToString();

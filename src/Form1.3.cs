@@ -196,6 +196,8 @@ namespace Systool3
             {
                 string data;
                 data = Sim_Handler.GetRegFile(1);
+                // The custom path values already in the file are written again after the adjust lines.
+                List<string> customPathLines = new List<string>(File.ReadAllLines(customRegLoc)).FindAll(line => line.StartsWith("\"") && !line.Contains("AdjustX") && !line.Contains("AdjustY"));
                 File.WriteAllText(customRegLoc, data);
                 string[] lines = File.ReadAllLines(customRegLoc);
                 string[] combinedLines = new string[lines.Length];
@@ -222,6 +224,7 @@ namespace Systool3
                     {
                         writer.WriteLine(line);
                     }
+                    customPathLines.ForEach(writer.WriteLine);
                 }
             }
             //now finish off by adding the custom path if it doesnt exist

@@ -214,9 +214,11 @@ namespace Systool3
         {
             try
             {
-                Ping ping = new Ping();
-                var reply = ping.Send(System.Configuration.ConfigurationManager.AppSettings["OnlineCheckAddress"]);
-                return reply.Status == IPStatus.Success;
+                using (Ping ping = new Ping())
+                {
+                    var reply = ping.Send(System.Configuration.ConfigurationManager.AppSettings["OnlineCheckAddress"]);
+                    return reply.Status == IPStatus.Success;
+                }
             }
             catch
             {
@@ -806,15 +808,15 @@ namespace Systool3
 
         private void buttonGenerateSID_Click(object sender, EventArgs e)
         {
-            buttonGenerateSID.Enabled = false;
-            countSID = 0;
-            DisableSID.Start();
-            regsimid simIDGenerator = new regsimid(this);
             if (textSimName.Text == "")
             {
                 MessageBox.Show("Please enter a sim name to generate a sim ID.");
                 return;
             }
+            buttonGenerateSID.Enabled = false;
+            countSID = 0;
+            DisableSID.Start();
+            regsimid simIDGenerator = new regsimid(this);
             textTVID.Text = textTVID.Text == "" ? "0" : textTVID.Text;
             textSFID.Text = textSFID.Text == "" ? "0" : textSFID.Text;
 

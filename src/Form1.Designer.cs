@@ -1531,6 +1531,7 @@ namespace Systool3
             this.CBoxComputer.Location = new Point(8, 22);
             this.CBoxComputer.Name = "CBoxComputer";
             this.CBoxComputer.Size = new Size(170, 23);
+            this.CBoxComputer.DropDownStyle = ComboBoxStyle.DropDownList;
             this.CBoxComputer.SelectedIndexChanged += new System.EventHandler(this.DropDown_IndexChanged);
             this.Overview_E6SimID_TxBx.Location = new Point(87, 209);
             this.Overview_E6SimID_TxBx.Name = "Overview_E6SimID_TxBx";

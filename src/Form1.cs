@@ -584,7 +584,7 @@ namespace Systool3
             ConstructSaveData();
             if (runSim)
             {
-                string trackSize = (CheckRegistryPath(registryPath) ? Registry.GetValue(registryPath, "SizeName", null).ToString() : "");
+                string trackSize = (CheckRegistryPath(registryPath) ? Registry.GetValue(registryPath, "SizeName", null)?.ToString() : "");
                 if (trackSize != null && trackSize != "")
                 {
                     var quote = "\"";

@@ -46,7 +46,7 @@ namespace Systool3
                     {
                         Comp_Other_Lbl.Visible = false;
                         Sim_Computer_TxBx.Visible = false;
-                        labelComputer.Text = proper.SelectedText;
+                        labelComputer.Text = proper.Text;
                         currentChoice.cData.simComp = proper.Text;
                     }
                 }

@@ -105,28 +105,22 @@ namespace Systool3.Handlers {
 
         //--------------------------------Threading
         private void AddLineToQueue(string text) {
-            // Each line is inserted from a new thread that starts a pool task, so the logging call
-            // returns at once.
-            Thread addLineThread = new Thread(() => {
-                Task.Run(() => {
-                    bool messageAdded = false;
-                    while (messageAdded == false) {
-                        // TryAdd fails only when the key is already present, so the loop moves to
-                        // the next id until it finds an unused one.
-                        messageId = messageId + 1;
-                        messageAdded = logQueue.TryAdd(messageId, text);  // if can't add, keep trying
-                    }
-                });
-            });
-            addLineThread.Start();
+            // Each line takes its id and enters the queue on the caller's thread, in the order it is
+            // logged; the writer thread writes it later, so the logging call never waits for disk I/O.
+            bool messageAdded = false;
+            while (messageAdded == false) {
+                // TryAdd fails only when the key is already present, so the loop moves to
+                // the next id until it finds an unused one.
+                messageAdded = logQueue.TryAdd(Interlocked.Increment(ref messageId), text);  // if can't add, keep trying
+            }
         }
         private void WriteFromQueue() {
             while (runQueueThread == true) {
                 try {
                     if (logQueue != null) {
                         // Keys returns a snapshot, so lines added during this pass are picked up
-                        // on the next one.
-                        var keys = logQueue.Keys;
+                        // on the next one; it is sorted so lines are written in id order.
+                        var keys = logQueue.Keys.OrderBy(key => key).ToList();
                         for(int keysCount = 0; keysCount < keys.Count; keysCount++) {
                             int foundKey = keys.ElementAt(keysCount);
                             string foundMessage = "NONE";

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Systool3.Tests
@@ -24,6 +25,24 @@ namespace Systool3.Tests
             Assert.Equal("; comment\n[Extras]\nSwingCatalyst=\nSwingCatalystPrompt=True\n[Other]\nkey=2\n[Added]\nnew=x\n",
                 File.ReadAllText(file).Replace("\r", ""));
             File.Delete(file);
+        }
+
+        [Fact]
+        public void ErrorLinesReachTheLogInTheOrderTheyWereLogged()
+        {
+            string tag = Guid.NewGuid().ToString("N");
+            using (var sb = new Sandbox())
+            {
+                for (int i = 0; i < 20; i++) sb.Form.LogError(tag + " message " + i, tag + " stack " + i, "1-204");
+                string logs = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/Northwind Simulation/Logs";
+                Func<string[]> lines = () => Directory.GetFiles(logs).SelectMany(file =>
+                {
+                    using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                        return reader.ReadToEnd().Split('\n');
+                }).Where(line => line.Contains(tag)).ToArray();
+                FormAccess.WaitFor(() => lines().Length == 40);
+                Assert.Equal(Enumerable.Range(0, 40).Select(n => (n % 2 == 0 ? " message " : " stack ") + n / 2), lines().Select(line => line.Substring(line.IndexOf(tag) + tag.Length).TrimEnd('\r')));
+            }
         }
 
         [Fact]

@@ -64,6 +64,21 @@ namespace Systool3.Tests
         }
 
         [Fact]
+        public void FirstTrackingApplyKeepsTheCustomPathBesideTheAdjustment()
+        {
+            using (var sb = New())
+            {
+                Form1 f = Choose(sb, "Pro", "S405", "B");
+                f.C<TextBox>("text_posX").Text = "3";
+                f.Press("applyButtonTracks");
+                string reg = File.ReadAllText(sb.File_(@"TORBENIA\Custom\N405B\N405B.reg"));
+                Assert.Contains("\"AdjustX\"=\"-3\"", reg);
+                Assert.Contains("\"SizeName\"=\"S405B\"", reg);
+                Assert.Contains("S405B", File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".mono/registry/CurrentUser/software/teebox simworks/dsp/values.xml")));
+            }
+        }
+
+        [Fact]
         public void LinescanApplyAsksForCalibrationCancelLeavesOkCalibrates()
         {
             using (var sb = New())
