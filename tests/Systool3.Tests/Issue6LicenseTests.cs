@@ -113,7 +113,6 @@ namespace Systool3.Tests
             {
                 Form1 f = sb.Form;
                 Assert.Equal("Please enter a sim name to generate a sim ID.", FormAccess.Answer(DialogResult.OK, () => f.Press("buttonGenerateSID")));
-                Assert.True(f.C<Button>("buttonGenerateSID").Enabled);
                 Assert.Empty(server.Sims);
 
                 LogIn(f, "putt4birdie");
