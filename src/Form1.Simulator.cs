@@ -3,23 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using System.Net.Http;
-using System.Media;
 using System.Diagnostics;
 using System.IO;
-using System.Linq.Expressions;
-using System.Security.Policy;
 using Microsoft.Win32;
 using System.Reflection;
-using System.Security.Cryptography;
-using Systool3.Handlers;
-using path = System.IO.Path;
 using System.Drawing;
-using System.Drawing.Printing;
-using System.Runtime.InteropServices;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
-using Newtonsoft.Json.Linq;
 
 
 namespace Systool3
@@ -29,7 +19,7 @@ namespace Systool3
         public void ConstructSaveData()
         {
             holderSD = new SaveData();
-            bool YesData = false;
+            bool hasData = false;
 
             if (Save_Handler.HasLicenses())
             {
@@ -47,8 +37,8 @@ namespace Systool3
                     currentChoice.simIDLic = holder[5];
                     if (holder[5] != "xxxxx" && holder[5] != "0")
                     {
-                        regsimid hself = new regsimid(this);
-                        hself.SendSimID(holder[5]);
+                        regsimid simIDSender = new regsimid(this);
+                        simIDSender.SendSimID(holder[5]);
                     }
                 }
             }
@@ -60,7 +50,7 @@ namespace Systool3
             if (Save_Handler.HasData("save_sim"))
             {
                 holderSD = Save_Handler.GetSimSave(Save_Handler.GetMetaID("ID_CurrentSimSave"), holderSD);
-                YesData = true;
+                hasData = true;
                 firstRunSim = false;
                 OverwriteVisibleFields(holderSD, "sim");
             }
@@ -73,7 +63,7 @@ namespace Systool3
             if (Save_Handler.HasData("save_ion"))
             {
                 holderSD = Save_Handler.GetIonSave(Save_Handler.GetMetaID("ID_CurrentIonSave"), holderSD);
-                YesData = true;
+                hasData = true;
                 firstRunIon = false;
                 OverwriteVisibleFields(holderSD, "ion");
             }
@@ -85,7 +75,7 @@ namespace Systool3
             if (Save_Handler.HasData("save_tracking"))
             {
                 holderSD = Save_Handler.GetTracksSave(Save_Handler.GetMetaID("ID_CurrentTracksSave"), holderSD);
-                YesData = true;
+                hasData = true;
                 firstRunTracks = false;
                 OverwriteVisibleFields(holderSD, "tracks");
             }
@@ -94,7 +84,7 @@ namespace Systool3
                 GenerateData("tracks");
             }
 
-            if (!YesData)
+            if (!hasData)
             {
                 holderSD = null;
             }
@@ -187,7 +177,7 @@ namespace Systool3
         {
             try
             {
-                string test = Registry.GetValue(path, "SizeName", null).ToString();
+                Registry.GetValue(path, "SizeName", null).ToString();
                 return true;
             }
             catch
@@ -292,28 +282,28 @@ namespace Systool3
                         imageDefaultPath = versInfo[i][1];
                         continue;
                     case ("Yaml"):
-                        yamlDefaultPath = path.GetFullPath(path.Combine(sysDrive, versInfo[i][1]));
+                        yamlDefaultPath = Path.GetFullPath(Path.Combine(sysDrive, versInfo[i][1]));
                         continue;
                     case ("Registry"):
-                        registryDefaultPath = path.GetFullPath(path.Combine(sysDrive, versInfo[i][1]));
+                        registryDefaultPath = Path.GetFullPath(Path.Combine(sysDrive, versInfo[i][1]));
                         continue;
                     case ("L1"):
-                        ISC_Left.Image = Image.FromFile(GetImP(versInfo[i][1]));
+                        ISC_Left.Image = Image.FromFile(GetImagePath(versInfo[i][1]));
                         continue;
                     case ("M1"):
-                        ISC_Mid.Image = Image.FromFile(GetImP(versInfo[i][1]));
+                        ISC_Mid.Image = Image.FromFile(GetImagePath(versInfo[i][1]));
                         continue;
                     case ("R1"):
-                        ISC_Right.Image = Image.FromFile(GetImP(versInfo[i][1]));
+                        ISC_Right.Image = Image.FromFile(GetImagePath(versInfo[i][1]));
                         continue;
                     case ("L2"):
-                        Ion_Left.Image = Image.FromFile(GetImP(versInfo[i][1]));
+                        Ion_Left.Image = Image.FromFile(GetImagePath(versInfo[i][1]));
                         continue;
                     case ("M2"):
-                        Ion_Mid.Image = Image.FromFile(GetImP(versInfo[i][1]));
+                        Ion_Mid.Image = Image.FromFile(GetImagePath(versInfo[i][1]));
                         continue;
                     case ("R2"):
-                        Ion_Right.Image = Image.FromFile(GetImP(versInfo[i][1]));
+                        Ion_Right.Image = Image.FromFile(GetImagePath(versInfo[i][1]));
                         continue;
                 }
             }
@@ -343,9 +333,9 @@ namespace Systool3
                         string LSVers = "-";
                         string[] SeekPath = new string[]
                             {
-                                    path.GetFullPath(path.Combine(sysDrive, versionEntry[1])),
-                                    path.GetFullPath(path.Combine(sysDrive, versionEntry[2])),
-                                    path.GetFullPath(path.Combine(sysDrive, versionEntry[3])),
+                                    Path.GetFullPath(Path.Combine(sysDrive, versionEntry[1])),
+                                    Path.GetFullPath(Path.Combine(sysDrive, versionEntry[2])),
+                                    Path.GetFullPath(Path.Combine(sysDrive, versionEntry[3])),
                             };
 
                         int pathThatExist = -1;
@@ -382,7 +372,7 @@ namespace Systool3
             switch (holder[2])
             {
                 case ("ini"):
-                    pathHolder = path.GetFullPath(path.Combine(sysDrive, holder[1]));
+                    pathHolder = Path.GetFullPath(Path.Combine(sysDrive, holder[1]));
                     if (File.Exists(pathHolder))
                     {
                         IniFile inf = new IniFile(pathHolder);
@@ -399,7 +389,7 @@ namespace Systool3
                     versionFound = pathHolder == null ? "-" : pathHolder;
                     break;
                 case ("VersionInfo"):
-                    pathHolder = path.GetFullPath(path.Combine(sysDrive, holder[1]));
+                    pathHolder = Path.GetFullPath(Path.Combine(sysDrive, holder[1]));
                     if (File.Exists(pathHolder))
                     {
                         FileVersionInfo fvi = FileVersionInfo.GetVersionInfo(pathHolder);
@@ -411,7 +401,7 @@ namespace Systool3
                     }
                     break;
                 case ("Directory"):
-                    pathHolder = path.GetFullPath(path.Combine(sysDrive, holder[1]));
+                    pathHolder = Path.GetFullPath(Path.Combine(sysDrive, holder[1]));
                         {
                         try
                         {
@@ -433,20 +423,20 @@ namespace Systool3
             return versionFound;
         }
 
-        private string GetImP(string loc, bool local = false)
+        private string GetImagePath(string loc, bool local = false)
         {
             if (local)
             {
-                return path.GetFullPath(path.Combine(AppDomain.CurrentDomain.BaseDirectory, loc));
+                return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, loc));
             }
-            string holder = path.GetFullPath(path.Combine(sysDrive, loc));
+            string holder = Path.GetFullPath(Path.Combine(sysDrive, loc));
             if (!File.Exists(holder))
             {
-                if (File.Exists(path.Combine(sysDrive, imageDefaultPath)))
+                if (File.Exists(Path.Combine(sysDrive, imageDefaultPath)))
                 {
-                    return path.GetFullPath(path.Combine(sysDrive, imageDefaultPath));
+                    return Path.GetFullPath(Path.Combine(sysDrive, imageDefaultPath));
                 }
-                return path.GetFullPath(path.Combine(AppDomain.CurrentDomain.BaseDirectory, "default.ico"));
+                return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "default.ico"));
             }
             return holder;
         }
@@ -528,7 +518,7 @@ namespace Systool3
 
         private void PreventSQLBreakers(object sender, KeyPressEventArgs e)
         {
-            char sqlSafe = Convert.ToChar("'");
+            char sqlSafe = '\'';
             if (e.KeyChar == sqlSafe) { e.Handled = true; }
         }
 
@@ -612,7 +602,7 @@ namespace Systool3
                 button.Visible = bInfo[i].isActive;
                 if (info.Length == 0) { continue; }
                 button.Text = info[0];
-                string icon = GetImP(info[2], info[8] == "local");
+                string icon = GetImagePath(info[2], info[8] == "local");
                 if (File.Exists(icon))
                 {
                     using (Image iconImage = Image.FromFile(icon))
@@ -680,7 +670,7 @@ namespace Systool3
             {
                 if (misc[0] == program)
                 {
-                    Process.Start(path.GetFullPath(path.Combine(sysDrive, misc[1])), "\"" + calIni.FilePath + "\"").WaitForExit();
+                    Process.Start(Path.GetFullPath(Path.Combine(sysDrive, misc[1])), "\"" + calIni.FilePath + "\"").WaitForExit();
                 }
             }
         }

@@ -1,41 +1,12 @@
-using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
-using System.ComponentModel;
-using System.Data;
-using System.Drawing;
 using System.IO;
-using System.IO.Ports;
-using System.IO.Pipes;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net.NetworkInformation;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
-using System.Runtime.Remoting.Lifetime;
-using System.Runtime.Remoting.Messaging;
-using System.Security.Policy;
-using System.Threading;
-using System.Timers;
 using System.Windows.Forms;
-using Systool3;
 using Systool3.Containers;
-using Timer = System.Windows.Forms.Timer;
-using Label = System.Windows.Forms.Label;
-using MessageBox = System.Windows.Forms.MessageBox;
-using System.Media;
-using System.Runtime.ExceptionServices;
-using System.Net.Http;
-using Graphics = System.Drawing.Graphics;
-using Button = System.Windows.Forms.Button;
-using Point = System.Drawing.Point;
-using Application = System.Windows.Forms.Application;
-using TextBox = System.Windows.Forms.TextBox;
-using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
-using System.Runtime.CompilerServices;
-using Microsoft.VisualBasic;
-using System.Security.Cryptography;
 
 
 namespace Systool3

@@ -1,29 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using Systool3.Containers;
-using System.Data;
 using System.Drawing;
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
-using System.Net.Http;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Xml;
 using System.Runtime.InteropServices;
-using System.Data.SQLite;
-using System.Net.Sockets;
-using Httpd = System.Net.Http;
-using System.Reflection;
-using System.Linq.Expressions;
-using System.Drawing.Imaging;
-using System.Security.Policy;
-using System.Xml.Xsl;
-using Newtonsoft.Json.Linq;
-using Newtonsoft.Json;
-using static Systool3.Form1;
 using Systool3.Handlers;
 
 namespace Systool3

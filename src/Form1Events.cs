@@ -8,8 +8,6 @@
  * images, open the site's config file in Notepad, open the support page and write the
  * swing-analysis INI flag.
  */
-using Newtonsoft.Json;
-using Systool3.Containers;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -25,16 +23,13 @@ namespace Systool3
         /// </summary>
         private void DropDown_IndexChanged(object sender, EventArgs e)
         {
-            var proper = (ComboBox)sender;
-            string comboBox = proper.Name;
-            bool flag = comboBox != null;
-            if (flag)
+            var box = (ComboBox)sender;
+            string boxName = box.Name;
+            if (boxName != null)
             {
-                bool flag2 = comboBox == "CBoxComputer";
-                if (flag2)
+                if (boxName == "CBoxComputer")
                 {
-                    bool flag3 = proper.Text.Equals("Other");
-                    if (flag3)
+                    if (box.Text.Equals("Other"))
                     {
                         Comp_Other_Lbl.Visible = true;
                         Sim_Computer_TxBx.Visible = true;
@@ -46,23 +41,22 @@ namespace Systool3
                     {
                         Comp_Other_Lbl.Visible = false;
                         Sim_Computer_TxBx.Visible = false;
-                        labelComputer.Text = proper.Text;
-                        currentChoice.cData.simComp = proper.Text;
+                        labelComputer.Text = box.Text;
+                        currentChoice.cData.simComp = box.Text;
                     }
                 }
                 else
                 {
-                    bool flag4 = comboBox == "CBoxSwingCata";
-                    if (flag4)
+                    if (boxName == "CBoxSwingCata")
                     {
-                        SCPackage_Result_Lbl.Text = proper.Text;
-                        currentChoice.cData.simSC = proper.Text;
+                        SCPackage_Result_Lbl.Text = box.Text;
+                        currentChoice.cData.simSC = box.Text;
                         // A package of "None" hides the comment labels; any other choice shows the
                         // matching entry of SwingCataOptions, which is read at the same position
                         // as the dropdown item.
-                        fstsd.SCpackage = proper.Text;
+                        fstsd.SCpackage = box.Text;
 
-                        if (proper.Text.Equals("None"))
+                        if (box.Text.Equals("None"))
                         {
                             labelSCField.Visible = false;
                             labelSCNoWrite.Visible = false;
@@ -72,17 +66,15 @@ namespace Systool3
                         {
                             labelSCField.Visible = true;
                             labelSCNoWrite.Visible = true;
-                            labelSCField.Text = SwingCataOptions[proper.SelectedIndex].comment;
+                            labelSCField.Text = SwingCataOptions[box.SelectedIndex].comment;
                         }
                     }
                     else
                     {
-                        bool flag5 = comboBox == "CBoxProjGroup";
-                        if (flag5)
+                        if (boxName == "CBoxProjGroup")
                         {
-                            currentChoice.cData.simProj1 = proper.Text;
-                            bool flag6 = proper.Text.Equals("Other");
-                            if (flag6)
+                            currentChoice.cData.simProj1 = box.Text;
+                            if (box.Text.Equals("Other"))
                             {
                                 labelProjOther.Visible = true;
                                 textProjOther.Visible = true;
@@ -101,31 +93,29 @@ namespace Systool3
                                 // The group's position in the dropdown picks the entry of
                                 // ProjectorOptions that fills the spec box, and simProj2 stays
                                 // empty until a spec is chosen.
-                                FillThisCBox(CBoxProjSpec, ProjectorOptions[proper.SelectedIndex]);
+                                FillThisCBox(CBoxProjSpec, ProjectorOptions[box.SelectedIndex]);
                                 currentChoice.cData.simProj2 = "";
                             }
                         }
                         else
                         {
-                            bool flag7 = comboBox == "CBoxProjSpec";
-                            if (flag7)
+                            if (boxName == "CBoxProjSpec")
                             {
-                                labelProj.Text = proper.Text;
-                                currentChoice.cData.simProj2 = proper.Text;
-                                fstsd.Projector = proper.Text;
+                                labelProj.Text = box.Text;
+                                currentChoice.cData.simProj2 = box.Text;
+                                fstsd.Projector = box.Text;
                             }
                             else
                             {
-                                bool flag8 = comboBox == "CBoxInterface";
-                                if (flag8)
+                                if (boxName == "CBoxInterface")
                                 {
                                     // "Hub" is allowed exactly when trackType is "Linescan". For
                                     // example, Hub with "Linescan" is accepted, while Hub with
                                     // "Gen3 Linescan" or "DSP 2.5" with "Linescan" is rejected.
-                                    if ((proper.Text.Equals("Hub") && currentChoice.cData.trackType == "Linescan") || (!proper.Text.Equals("Hub") && currentChoice.cData.trackType != "Linescan"))
+                                    if ((box.Text.Equals("Hub") && currentChoice.cData.trackType == "Linescan") || (!box.Text.Equals("Hub") && currentChoice.cData.trackType != "Linescan"))
                                     {
-                                        currentChoice.cData.trackInterface = proper.Text;
-                                        fstsd.Interface = proper.Text;
+                                        currentChoice.cData.trackInterface = box.Text;
+                                        fstsd.Interface = box.Text;
                                     }
                                     else
                                     {
@@ -138,16 +128,15 @@ namespace Systool3
                                 }
                                 else
                                 {
-                                    bool flag9 = comboBox == "CBoxTrackSys";
-                                    if (flag9)
+                                    if (boxName == "CBoxTrackSys")
                                     {
                                         // "None" is accepted only for the two linescan tracking
                                         // types; for other types the box goes back to the stored
                                         // trackSystemType the same way.
-                                        if (!proper.Text.Equals("None") || currentChoice.cData.trackType == "Linescan" || currentChoice.cData.trackType == "Gen3 Linescan")
+                                        if (!box.Text.Equals("None") || currentChoice.cData.trackType == "Linescan" || currentChoice.cData.trackType == "Gen3 Linescan")
                                         {
-                                            currentChoice.cData.trackSystemType = proper.Text;
-                                            fstsd.TrackingSystem = proper.Text;
+                                            currentChoice.cData.trackSystemType = box.Text;
+                                            fstsd.TrackingSystem = box.Text;
                                         }
                                         else
                                         {
@@ -156,21 +145,20 @@ namespace Systool3
                                     }
                                     else
                                     {
-                                        bool flag10 = comboBox == "CBoxTrackType";
-                                        if (flag10)
+                                        if (boxName == "CBoxTrackType")
                                         {
                                             // trackType is stored before the dependent boxes are
                                             // set below, so their re-entrant calls to this handler
                                             // are checked against the new type; for example, "Hub"
                                             // passes the interface check only because trackType is
                                             // already "Linescan".
-                                            currentChoice.cData.trackType = proper.Text;
-                                            fstsd.TrackingType = proper.Text;
+                                            currentChoice.cData.trackType = box.Text;
+                                            fstsd.TrackingType = box.Text;
                                             // mainButton9 is shown for every type and hidden again
                                             // only for "Gen3 Linescan".
                                             mainButton9.Show();
-                                            bool flag11 = currentChoice.cData.trackType.Equals("Linescan");
-                                            if (flag11)
+                                            bool isLinescan = currentChoice.cData.trackType.Equals("Linescan");
+                                            if (isLinescan)
                                             {
                                                 CBoxInterface.SelectedIndex = CBoxInterface.Items.IndexOf("Hub");
                                                 CBoxInterface.Enabled = false;
@@ -182,8 +170,7 @@ namespace Systool3
                                             }
                                             else
                                             {
-                                                bool flag12 = currentChoice.cData.trackType.Equals("Gen3 Linescan");
-                                                if (flag12)
+                                                if (currentChoice.cData.trackType.Equals("Gen3 Linescan"))
                                                 {
                                                     CBoxInterface.SelectedIndex = CBoxInterface.Items.IndexOf("g3ls");
                                                     CBoxInterface.Enabled = false;
@@ -202,7 +189,7 @@ namespace Systool3
                                             }
                                             // A Sport version reads its calibration INI; any other
                                             // product line reads it with a linescan type.
-                                            if (currentChoice.cData.productLine != "Sport" && (flag11 || currentChoice.cData.trackType.Equals("Gen3 Linescan"))
+                                            if (currentChoice.cData.productLine != "Sport" && (isLinescan || currentChoice.cData.trackType.Equals("Gen3 Linescan"))
                                                 && sportCalIni.Read("user name", "SYSTEM SETUP") != "demo" && sportCalIni.Read("user name", "SYSTEM SETUP") != null)
                                             {
                                                 StoreLSCalibration("DropDown_IndexChanged() - linescan track type");

@@ -1,5 +1,3 @@
-using System.Xml.Serialization;
-
 namespace Systool3.Containers
 {
     public class FSToolboxSavedData

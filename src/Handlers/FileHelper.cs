@@ -4,9 +4,7 @@
  */
 using System;
 using System.IO;
-using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using Systool3.Handlers;
 
 namespace Systool3.Handlers
 {

@@ -7,13 +7,9 @@
  */
 using System;
 using System.IO;
-using System.Windows.Forms;
-using Systool3.Handlers;
-using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using System.Threading;
 using System.Linq;
-using System.Threading.Tasks;
 
 namespace Systool3.Handlers {
     class TextLogger {

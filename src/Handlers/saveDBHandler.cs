@@ -9,10 +9,8 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.IO;
 using System.Data.SQLite;
-using System.Windows.Forms;
 
 namespace Systool3.Handlers
 {
