@@ -97,9 +97,8 @@ namespace Systool3
                 type = "All";
             }
 
-            bool tracksSim = Save_Handler.GetCurrentID("ID_CurrentTracksSave") != "";
-            bool simSim = Save_Handler.GetCurrentID("ID_CurrentSimSave") != "";
-            bool ionSim = Save_Handler.GetCurrentID("ID_CurrentIonSave") != "";
+            bool hasTracksSave = Save_Handler.GetCurrentID("ID_CurrentTracksSave") != "";
+            bool hasSimSave = Save_Handler.GetCurrentID("ID_CurrentSimSave") != "";
 
             bool tracksIO = (type == "tracks" || type == "All");
             bool simIO = (type == "sim" || type == "All");
@@ -154,27 +153,26 @@ namespace Systool3
                 if (!fileExists)
                 {
                     string[][] dirData = Sim_Handler.GetRegData(currentChoice.custFolderName, currentChoice.isTORBENIA);
-                    string[] who = new string[dirData.Length];
+                    string[] regValueLines = new string[dirData.Length];
 
 
-                    for (int i = 0; i < who.Length; i++)
+                    for (int i = 0; i < regValueLines.Length; i++)
                     {
-                        who[i] = ("\"" + dirData[i][0] + "\"" + "=" + "\"" + dirData[i][1] + "\"");
+                        regValueLines[i] = ("\"" + dirData[i][0] + "\"" + "=" + "\"" + dirData[i][1] + "\"");
                     }
-                    string data;
-                    data = Sim_Handler.GetRegFile(0);
+                    string data = Sim_Handler.GetRegFile(0);
                     File.WriteAllText(customRegLoc, data);
                     string[] lines = File.ReadAllLines(customRegLoc);
-                    string[] combinedLines = new string[lines.Length + who.Length];
+                    string[] combinedLines = new string[lines.Length + regValueLines.Length];
                     for (int i = 0; i < lines.Length; i++)
                     {
-                        // Copy lines from file1
+                        // The template's lines first,
                         combinedLines[i] = lines[i];
                     }
-                    for (int i = 0; i < who.Length; i++)
+                    for (int i = 0; i < regValueLines.Length; i++)
                     {
-                        // Copy lines from file2
-                        combinedLines[i + lines.Length] = who[i];
+                        // then the size's values.
+                        combinedLines[i + lines.Length] = regValueLines[i];
                     }
                     using (StreamWriter writer = new StreamWriter(customRegLoc))
                     {
@@ -192,8 +190,7 @@ namespace Systool3
             //Change the context in the adjusted pos to better our customers
             if (tracksIO & fileExists & dsp_settings_box.Visible)
             {
-                string data;
-                data = Sim_Handler.GetRegFile(1);
+                string data = Sim_Handler.GetRegFile(1);
                 // The custom path values already in the file are written again after the adjust lines.
                 List<string> customPathLines = new List<string>(File.ReadAllLines(customRegLoc)).FindAll(line => line.StartsWith("\"") && !line.Contains("AdjustX") && !line.Contains("AdjustY"));
                 File.WriteAllText(customRegLoc, data);
@@ -213,8 +210,6 @@ namespace Systool3
                     {
                         combinedLines[i] = lines[i];
                     }
-                    // Copy lines from file1
-
                 }
                 using (StreamWriter writer = new StreamWriter(customRegLoc))
                 {
@@ -260,30 +255,29 @@ namespace Systool3
                 CompileData("XML2", "");
             }
 
-            if ((((tracksIO & simSim) | (simIO & tracksSim)) | allIO) && currentChoice.custFolderName != "Sport")
+            if ((((tracksIO & hasSimSave) | (simIO & hasTracksSave)) | allIO) && currentChoice.custFolderName != "Sport")
             {
-                string data;
-                data = Sim_Handler.GetTORBENIA_Yaml(currentChoice.custFolderName, currentChoice.isTORBENIA);
+                string data = Sim_Handler.GetTORBENIA_Yaml(currentChoice.custFolderName, currentChoice.isTORBENIA);
                 if (!File.Exists(finalYamlLoc))
                 {
                     File.WriteAllText(finalYamlLoc, data);
                 }
                 string[] lines = File.ReadAllLines(finalYamlLoc);
-                int displayNumber = 0;
+                int frameSpacingLine = 0;
 
-                int adjustingsize = 0;
+                int lineIndex = 0;
                 foreach (string line in lines)
                 {
                     if (line.IndexOf("frame_spacing") > -1)
                     {
-                        displayNumber = adjustingsize;
+                        frameSpacingLine = lineIndex;
                         break;
                     }
-                    adjustingsize++;
+                    lineIndex++;
                 }
                 if (!currentChoice.isTORBENIA)
                 {
-                    lines[displayNumber] = Regex.Replace(lines[displayNumber], "[0-9.]", "") + currentChoice.cData.frameSpacing;
+                    lines[frameSpacingLine] = Regex.Replace(lines[frameSpacingLine], "[0-9.]", "") + currentChoice.cData.frameSpacing;
                 }
 
                 using (StreamWriter writer = new StreamWriter(finalYamlLoc))
@@ -393,7 +387,7 @@ namespace Systool3
 
         private void CompileData(string key, string field)
         {
-            var ic = new System.Collections.Generic.List<string>();
+            var xmlValues = new List<string>();
             string[][] directoryData = Sim_Handler.GetDirectoryInfo("Main", key);
             string[][] getLocations = Sim_Handler.GetPathLocations(key + field);
             int v;
@@ -429,8 +423,8 @@ namespace Systool3
                                 IniFile iniData = new IniFile(directoryData[i][0]);
                                 iniData.Write(getLocations[0][0], currentChoice.trackingSize, getLocations[0][1]);
                                 iniData.Write(getLocations[1][0], Sim_Model_CB.Text + "-" + Sim_Size_CB.Text, getLocations[1][1]);
-                                iniData.Write(getLocations[2][0], (trackW).ToString(), getLocations[2][1]);
-                                iniData.Write(getLocations[3][0], (trackH).ToString(), getLocations[3][1]);
+                                iniData.Write(getLocations[2][0], trackW.ToString(), getLocations[2][1]);
+                                iniData.Write(getLocations[3][0], trackH.ToString(), getLocations[3][1]);
                                 iniData.Write(getLocations[4][0], currentChoice.cData.imageWidth, getLocations[4][1]);
                                 iniData.Write(getLocations[5][0], currentChoice.cData.imageHeight, getLocations[5][1]);
                                 iniData.Write(getLocations[6][0], trackSS, getLocations[6][1]);
@@ -442,8 +436,8 @@ namespace Systool3
                                 }
                                 IniFile iniData2 = new IniFile(directoryData[i][0]);
                                 iniData2.Write(getLocations[0][0], currentChoice.cData.frameSpacing, getLocations[0][1]);
-                                iniData2.Write(getLocations[1][0], (trackW).ToString(), getLocations[1][1]);
-                                iniData2.Write(getLocations[2][0], (trackH).ToString(), getLocations[2][1]);
+                                iniData2.Write(getLocations[1][0], trackW.ToString(), getLocations[1][1]);
+                                iniData2.Write(getLocations[2][0], trackH.ToString(), getLocations[2][1]);
                                 iniData2.Write(getLocations[3][0], currentChoice.cData.imageWidth, getLocations[3][1]);
                                 iniData2.Write(getLocations[4][0], currentChoice.cData.imageHeight, getLocations[4][1]);
                                 iniData2.Write(getLocations[5][0], trackSS, getLocations[5][1]);
@@ -472,8 +466,8 @@ namespace Systool3
                                 }
 
                                 IniFile iniData5 = new IniFile(directoryData[i][0]);
-                                iniData5.Write(getLocations[0][0], (trackW).ToString(), getLocations[0][1]);
-                                iniData5.Write(getLocations[1][0], (trackH).ToString(), getLocations[1][1]);
+                                iniData5.Write(getLocations[0][0], trackW.ToString(), getLocations[0][1]);
+                                iniData5.Write(getLocations[1][0], trackH.ToString(), getLocations[1][1]);
                                 break;
                             case "Ini2_tracks":
 
@@ -483,8 +477,8 @@ namespace Systool3
                                     GenerateFile(directoryData[i][0], key + field);
                                 }
                                 IniFile iniData6 = new IniFile(directoryData[i][0]);
-                                iniData6.Write(getLocations[0][0], (trackW).ToString(), getLocations[0][1]);
-                                iniData6.Write(getLocations[1][0], (trackH).ToString(), getLocations[1][1]);
+                                iniData6.Write(getLocations[0][0], trackW.ToString(), getLocations[0][1]);
+                                iniData6.Write(getLocations[1][0], trackH.ToString(), getLocations[1][1]);
                                 break;
                             case "Ini2_ion":
 
@@ -498,8 +492,8 @@ namespace Systool3
                                 iniData7.Write(getLocations[1][0], currentChoice.cData.ionOffset, getLocations[1][1]);
                                 Version showdownVers = new Version(ShowdownVers_Result_Lbl.Text != "-" ? ShowdownVers_Result_Lbl.Text : "0.0.0.0");
                                 Version minimumCoreTrackVers = new Version("1.0.1.2");
-                                string fileName = currentChoice.cData.useFsCore ? "TORBENIA_INPUT_MONITOR" : "TORBENIA_ION";
-                                iniData7.Write(getLocations[2][0], fileName, getLocations[2][1]);
+                                string shotDetector = currentChoice.cData.useFsCore ? "TORBENIA_INPUT_MONITOR" : "TORBENIA_ION";
+                                iniData7.Write(getLocations[2][0], shotDetector, getLocations[2][1]);
                                 break;
 
                             case "Ini3_tracks":
@@ -514,34 +508,34 @@ namespace Systool3
                             case "XML1_sim":
 
                                 v = key.Contains("E") ? 2 : 1;
-                                ic.Add((trackW / 12).ToString("0.##"));
-                                ic.Add((trackH / 12).ToString("0.##"));
-                                ic.Add((Convert.ToDecimal(currentChoice.cData.imageWidth) / 12).ToString("0.##"));
-                                ic.Add((Convert.ToDecimal(currentChoice.cData.imageHeight) / 12).ToString("0.##"));
+                                xmlValues.Add((trackW / 12).ToString("0.##"));
+                                xmlValues.Add((trackH / 12).ToString("0.##"));
+                                xmlValues.Add((Convert.ToDecimal(currentChoice.cData.imageWidth) / 12).ToString("0.##"));
+                                xmlValues.Add((Convert.ToDecimal(currentChoice.cData.imageHeight) / 12).ToString("0.##"));
                                 break;
                             case "XML1_tracks":
 
                                 v = key.Contains("E") ? 2 : 1;
-                                ic.Add((trackW / 12).ToString("0.##"));
-                                ic.Add((trackH / 12).ToString("0.##"));
-                                ic.Add((Convert.ToDecimal(currentChoice.cData.imageWidth) / 12).ToString("0.##"));
-                                ic.Add((Convert.ToDecimal(currentChoice.cData.imageHeight) / 12).ToString("0.##"));
+                                xmlValues.Add((trackW / 12).ToString("0.##"));
+                                xmlValues.Add((trackH / 12).ToString("0.##"));
+                                xmlValues.Add((Convert.ToDecimal(currentChoice.cData.imageWidth) / 12).ToString("0.##"));
+                                xmlValues.Add((Convert.ToDecimal(currentChoice.cData.imageHeight) / 12).ToString("0.##"));
                                 break;
                             case "XML1_ion":
 
                                 v = key.Contains("E") ? 2 : 1;
-                                ic.Add((Convert.ToDouble(currentChoice.cData.ionOffset) / 12).ToString("0.##"));
-                                ic.Add(currentChoice.cData.ionEnabled.ToString());
-                                ic.Add(currentChoice.cData.ionEnabled.ToString());
-                                ic.Add(currentChoice.ionPutt);
-                                ic.Add(currentChoice.ionShortPutt);
+                                xmlValues.Add((Convert.ToDouble(currentChoice.cData.ionOffset) / 12).ToString("0.##"));
+                                xmlValues.Add(currentChoice.cData.ionEnabled.ToString());
+                                xmlValues.Add(currentChoice.cData.ionEnabled.ToString());
+                                xmlValues.Add(currentChoice.ionPutt);
+                                xmlValues.Add(currentChoice.ionShortPutt);
                                 break;
                             case "XML2":
 
                                 v = 1;
                                 for (int q = 0; q < dspXMLres.Count; q++)
                                 {
-                                    ic.Add(dspXMLres[q]);
+                                    xmlValues.Add(dspXMLres[q]);
                                 }
                                 break;
                         }
@@ -557,16 +551,16 @@ namespace Systool3
 
                             doc.Load(directoryData[i][0]);
 
-                            for (int j = 0; j < ic.Count; j++)
+                            for (int j = 0; j < xmlValues.Count; j++)
                             {
                                 if (doc.SelectSingleNode("//" + getLocations[j][0]) == null)
                                 {
                                     XmlElement root = doc.DocumentElement;
                                     XmlElement newElement = doc.CreateElement(getLocations[j][0]);
-                                    newElement.SetAttribute("Value", ic[j]);
+                                    newElement.SetAttribute("Value", xmlValues[j]);
                                     root.AppendChild(newElement);
                                 }
-                                else doc.DocumentElement.SelectSingleNode(getLocations[j][0]).Attributes[0].Value = ic[j];
+                                else doc.DocumentElement.SelectSingleNode(getLocations[j][0]).Attributes[0].Value = xmlValues[j];
                             }
                             doc.Save(directoryData[i][0]);
                             if (v == 2)
@@ -577,7 +571,7 @@ namespace Systool3
                                 File.WriteAllText(path, encryptedFile);
                             }
 
-                            ic.Clear();
+                            xmlValues.Clear();
                         }
                     }
                 }

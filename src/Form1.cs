@@ -454,7 +454,7 @@ namespace Systool3
 
             multisportLicenses = new MSLicense();
             int games = Sim_Handler.GetsportGamesCount();
-            multisportLicenses.games = new MSGame[(games)];
+            multisportLicenses.games = new MSGame[games];
 
             multisportLicenses.setGames(Sim_Handler.GetsportGameInfo());
             rtb_MS.Text = multisportLicenses.GetLicData();
@@ -462,16 +462,14 @@ namespace Systool3
             IonTemplatePanel.Visible = false;
             AccessGranted_Icon.Visible = false;
 
-            var getVar = Sim_Handler.GetDirectoryPath("MSLS");
-            var dir = Sim_Handler.GetPathLocations(getVar[1]);
+            var msLsEntry = Sim_Handler.GetDirectoryPath("MSLS");
 
-            sportCalIni = new IniFile(Path.GetFullPath(Path.Combine(sysDrive, getVar[0])));
+            sportCalIni = new IniFile(Path.GetFullPath(Path.Combine(sysDrive, msLsEntry[0])));
             sportsCalIniTemp = sportCalIni;
 
-            var getVar1 = Sim_Handler.GetDirectoryPath("G3LS");
-            var dir1 = Sim_Handler.GetPathLocations(getVar1[1]);
+            var g3LsEntry = Sim_Handler.GetDirectoryPath("G3LS");
 
-            g3lsSportsCalIni = new IniFile(Path.GetFullPath(Path.Combine(sysDrive, getVar1[0])));
+            g3lsSportsCalIni = new IniFile(Path.GetFullPath(Path.Combine(sysDrive, g3LsEntry[0])));
 
             string torbeniaConfigIniPath = FileHelper.GetLocalLowDirectory() + "\\Full Swing\\FS Golf\\FSGolf_config.ini";
 
@@ -528,22 +526,22 @@ namespace Systool3
                 iniPaths.Add(Path.GetFullPath(Path.Combine(sysDrive, dirArr[x][0])));
             }
 
-            var saveStrArr = DSPVers_Result_Lbl.Text.Split('.');
-            List<String> nArr = new List<string>();
+            var dspVersionParts = DSPVers_Result_Lbl.Text.Split('.');
+            List<String> versionParts = new List<string>();
             for (int x = 0; x < 3; x++)
             {
-                if (saveStrArr.Length > x)
+                if (dspVersionParts.Length > x)
                 {
-                    nArr.Add((x == 2) ? "x" : saveStrArr[x]);
+                    versionParts.Add((x == 2) ? "x" : dspVersionParts[x]);
                 }
                 else
                 {
-                    nArr.Add("-1");
+                    versionParts.Add("-1");
                 }
             }
 
             // This is where we pull the DSP software information.
-            String[] dspType = Sim_Handler.GetTypes(nArr);
+            String[] dspType = Sim_Handler.GetTypes(versionParts);
             currentChoice.DSPVers = dspType;
             currentChoice.DSPType = (dspType[0].Contains("N") ? "Yes" : "No");
             currentChoice.isTORBENIA = dspType[1].Contains("ld");
@@ -571,21 +569,19 @@ namespace Systool3
                 string trackSize = (CheckRegistryPath(registryPath) ? Registry.GetValue(registryPath, "SizeName", null)?.ToString() : "");
                 if (trackSize != null && trackSize != "")
                 {
-                    var quote = "\"";
-                    var myquote = trackSize.ToString();
-                    myquote = Regex.Replace(myquote, quote, "");
-                    currentChoice.trackingSize = myquote;
-                    DetermineSystem(myquote);
+                    var sizeName = Regex.Replace(trackSize, "\"", "");
+                    currentChoice.trackingSize = sizeName;
+                    DetermineSystem(sizeName);
                     if (Sim_Size_CB.SelectedIndex == -1)
                     {
-                        var convSize = myquote[myquote.Length - 1].ToString();
+                        var convSize = sizeName[sizeName.Length - 1].ToString();
                         if (convSize == "W") { convSize = "A"; }
                         Sim_Size_CB.SelectedIndex = Sim_Size_CB.FindString(convSize);
                     }
 
                     if (!Sim_Sport_RB.Checked)
                     {
-                        var customName = Sim_Handler.GetRegResult(myquote, dspType[1]);
+                        var customName = Sim_Handler.GetRegResult(sizeName, dspType[1]);
                         if (customName.Length == 0) { currentChoice.custFolderName = "A120950"; }
                         else { currentChoice.custFolderName = customName[0][0]; }
                     }
