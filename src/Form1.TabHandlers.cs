@@ -40,8 +40,7 @@ namespace Systool3
                     {
                         if (TextImageH.Text == "0" || sportCalIni.Read("user name", "SYSTEM SETUP") == "demo")
                         {
-                            DialogResult dialogResult;
-                            dialogResult = MessageBox.Show("You must run Gen 3 Linescan calibration before applying changes.  Press OK to run now.", "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+                            DialogResult dialogResult = MessageBox.Show("You must run Gen 3 Linescan calibration before applying changes.  Press OK to run now.", "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
                             if (dialogResult != DialogResult.OK)
                             {
                                 break;
@@ -64,8 +63,7 @@ namespace Systool3
                     if (currentChoice.cData.trackType == "Linescan") {
                         if (TextImageH.Text == "0" || sportCalIni.Read("user name", "SYSTEM SETUP") == "demo")
                         {
-                            DialogResult dialogResult;
-                            dialogResult = MessageBox.Show("You must run line scan calibration before applying changes.  Press OK to run now.", "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+                            DialogResult dialogResult = MessageBox.Show("You must run line scan calibration before applying changes.  Press OK to run now.", "", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
                             if (dialogResult != DialogResult.OK)
                             {
                                 break;
@@ -114,8 +112,8 @@ namespace Systool3
                         MessageBox.Show("Please generate a sim ID before applying on this page.");
                         break;
                     }
-                    bool gameLicChanged = (textBox_gameLic.Text.ToString() != "" || textBox_gameLic.Text.ToString() != currentChoice.MSGameLic);
-                    bool sysLicChanged = (textBox_sysLic.Text.ToString() != "" || textBox_sysLic.Text.ToString() != currentChoice.MSSysLic);
+                    bool gameLicChanged = (textBox_gameLic.Text != "" || textBox_gameLic.Text != currentChoice.MSGameLic);
+                    bool sysLicChanged = (textBox_sysLic.Text != "" || textBox_sysLic.Text != currentChoice.MSSysLic);
                     if (gameLicChanged && sysLicChanged)
                     {
                         string[][] IniPaths = Sim_Handler.GetDirectoryInfo("License", "IniMS2");
@@ -365,19 +363,16 @@ namespace Systool3
         {
             Button owner = sender as Button;
 
-            string testID;
+            string tabNumber = owner.Name[owner.Name.Length - 1].ToString();
 
-            testID = owner.Name[owner.Name.Length - 1].ToString();
-
-            if (testID == "0")
+            if (tabNumber == "0")
             {
-                string temp = ((this.TabControl_Main.SelectedTab.Name).ToString());
-                int strEnd = ((this.TabControl_Main.SelectedTab.Name).ToString()).Length - 1;
-                testID = (temp[strEnd]).ToString();
+                string tabName = TabControl_Main.SelectedTab.Name;
+                tabNumber = tabName[tabName.Length - 1].ToString();
             }
 
             bool isSaved = true;
-            switch (testID)
+            switch (tabNumber)
             {
                 case ("1"):
                     isSaved = currentChoice.compare(savedChoice, "sim");
@@ -417,8 +412,7 @@ namespace Systool3
             }
             else
             {
-                DialogResult dialogResult;
-                dialogResult = MessageBox.Show("Unsaved changes will be lost.  Are you sure you want to quit?", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult dialogResult = MessageBox.Show("Unsaved changes will be lost.  Are you sure you want to quit?", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (dialogResult == DialogResult.Yes)
                 {
                     Application.Exit();
@@ -772,7 +766,7 @@ namespace Systool3
         private void buttonGenerateSC_Click(object sender, EventArgs e)
         {
 
-            textBoxSiteCode.Text = (multisportLicenses.GetSCString());
+            textBoxSiteCode.Text = multisportLicenses.GetSCString();
             labelSiteCode.Visible = true;
             textBoxSiteCode.Enabled = true;
         }
@@ -873,13 +867,12 @@ namespace Systool3
         {
             if (info != "err1" && info != "err2" && info != "err3")
             {
-                ServerSimInfo x = JsonConvert.DeserializeObject<ServerSimInfo>(info);
+                ServerSimInfo simInfo = JsonConvert.DeserializeObject<ServerSimInfo>(info);
 
-                string temp;
                 // This is put before the textBoxes are refilled so the text changed function doesn't bork up the info.
-                fstsd.SalesForceID = (temp = textSFID.Text = currentChoice.SFIDLic = x.SalesforceID);
-                fstsd.SimName = (temp = textSimName.Text = textSimName2.Text = currentChoice.SimNameLic = x.Name);
-                fstsd.TeamviewerID = (temp = textTVID.Text = textTVID2.Text = currentChoice.TVIDLic = x.TeamviewerID);
+                fstsd.SalesForceID = textSFID.Text = currentChoice.SFIDLic = simInfo.SalesforceID;
+                fstsd.SimName = textSimName.Text = textSimName2.Text = currentChoice.SimNameLic = simInfo.Name;
+                fstsd.TeamviewerID = textTVID.Text = textTVID2.Text = currentChoice.TVIDLic = simInfo.TeamviewerID;
 
                 Save_Handler.UpdateLicense("Sim Name", currentChoice.SimNameLic);
                 Save_Handler.UpdateLicense("TV ID", currentChoice.TVIDLic);
