@@ -74,7 +74,6 @@ namespace Systool3.Handlers
             }
         }
         private string executeQuery_SCell(string query) {
-            string outputString;
             using (SQLiteConnection conn = new SQLiteConnection(source)) {
                 conn.Open();
                 using (SQLiteCommand cmd = new SQLiteCommand(query, conn)) {
@@ -82,8 +81,7 @@ namespace Systool3.Handlers
                     // are no rows. That makes the method return null for an empty result and ""
                     // for a NULL cell.
                     object result = cmd.ExecuteScalar();
-                    outputString = result == null ? null : result.ToString();
-                    return outputString;
+                    return result == null ? null : result.ToString();
                 }
             }
         }
@@ -114,8 +112,7 @@ namespace Systool3.Handlers
                         cmd.ExecuteNonQuery();
                     }
                     catch (Exception ex) {
-                        Exception sqlEx = new Exception(ex.Message);
-                        throw sqlEx;
+                        throw new Exception(ex.Message);
                     }
                 }
             }
@@ -141,8 +138,7 @@ namespace Systool3.Handlers
                         cmd.ExecuteNonQuery();
                     }
                     catch (Exception ex) {
-                        Exception sqlEx = new Exception(ex.Message);
-                        throw sqlEx;
+                        throw new Exception(ex.Message);
                     }
                 }
             }
@@ -175,8 +171,7 @@ namespace Systool3.Handlers
                         cmd.ExecuteNonQuery();
                     }
                     catch (Exception ex) {
-                        Exception sqlEx = new Exception(ex.Message);
-                        throw sqlEx;
+                        throw new Exception(ex.Message);
                     }
                 }
             }
@@ -184,7 +179,7 @@ namespace Systool3.Handlers
         public void SaveComment(string comment) {
             // The local time, formatted in the current culture, is prefixed to the note as "<time>
             // - <comment>". Notes carry no separate date column.
-            string temp =System. DateTime.Now.ToString();
+            string temp = DateTime.Now.ToString();
             string query = "INSERT INTO TechSupportNotes (Content) ";
             query += "VALUES (@content)";
             using (SQLiteConnection conn = new SQLiteConnection(source)) {
@@ -195,8 +190,7 @@ namespace Systool3.Handlers
                         cmd.ExecuteNonQuery();
                     }
                     catch (Exception ex) {
-                        Exception sqlEx = new Exception(ex.Message);
-                        throw sqlEx;
+                        throw new Exception(ex.Message);
                     }
                 }
             }
@@ -335,11 +329,7 @@ namespace Systool3.Handlers
             // The column name is inserted into the SQL text as is. Only the first SaveRefSheet row
             // is read, and null comes back when the table is empty.
             string query = "SELECT " + column + " FROM SaveRefSheet LIMIT 1";
-            string val = executeQuery_SCell(query);
-            if (val == null)
-                return null;
-            else
-                return val;
+            return executeQuery_SCell(query);
         }
 
         //************* Load Saves from Save Ref Sheet table   ********************
@@ -399,7 +389,7 @@ namespace Systool3.Handlers
         public void SaveMSData(CalibrationInfo cd) {
             // DateEntered is stored as local time text in the current culture's format. It is what
             // GetOldCalFiles lists.
-            string temp = System.DateTime.Now.ToString();
+            string temp = DateTime.Now.ToString();
             string query = "INSERT INTO MS_Data (DateEntered, LS_Width, LS_Height, LS_FrameSpacing, ScreenWidth, ScreenHeight, FileContent) ";
             query += "VALUES (@dateEntered, @lsWidth, @lsHeight, @lsFrameSpacing, @screenWidth, @screenHeight, @fileContent)";
             using (SQLiteConnection conn = new SQLiteConnection(source)) {
@@ -416,8 +406,7 @@ namespace Systool3.Handlers
                         cmd.ExecuteNonQuery();
                     }
                     catch (Exception ex) {
-                        Exception sqlEx = new Exception(ex.Message);
-                        throw sqlEx;
+                        throw new Exception(ex.Message);
                     }
                 }
             }
@@ -440,8 +429,7 @@ namespace Systool3.Handlers
                         cmd.ExecuteNonQuery();
                     }
                     catch (Exception ex) {
-                        Exception sqlEx = new Exception(ex.Message);
-                        throw sqlEx;
+                        throw new Exception(ex.Message);
                     }
 
                 }
@@ -465,8 +453,7 @@ namespace Systool3.Handlers
                         cmd.ExecuteNonQuery();
                     }
                     catch (Exception ex) {
-                        Exception sqlEx = new Exception(ex.Message);
-                        throw sqlEx;
+                        throw new Exception(ex.Message);
                     }
 
                 }
@@ -487,8 +474,7 @@ namespace Systool3.Handlers
                         cmd.ExecuteNonQuery();
                     }
                     catch (Exception ex) {
-                        Exception sqlEx = new Exception(ex.Message);
-                        throw sqlEx;
+                        throw new Exception(ex.Message);
                     }
                 }
             }

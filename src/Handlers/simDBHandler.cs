@@ -36,21 +36,13 @@ namespace Systool3.Handlers
         public string GetTORBENIA_Yaml(string name, bool isOld)
         {
             string query = "SELECT " + (isOld ? "torbenia_FC" : "yaml_FC") + " FROM DSP_TORBENIA_BySize WHERE Size LIKE @p0";
-            string result = executeQuery_SCell(query, name + "%");
-            if (result == null)
-                return null;
-
-            return result;
+            return executeQuery_SCell(query, name + "%");
         }
 
         public string GetRegInfo(string version, string size, string type)
         {
             string query = "SELECT Text FROM DSP_TextControl WHERE Version LIKE @p0 AND Size LIKE @p1 AND Type LIKE @p2";
-            string result = executeQuery_SCell(query, "%" + version + "%", "%" + size + "%", "%" + type + "%");
-            if (result == null)
-                return null;
-
-            return result;
+            return executeQuery_SCell(query, "%" + version + "%", "%" + size + "%", "%" + type + "%");
         }
 
         public string[][] GetSaveLimits()
@@ -149,22 +141,13 @@ namespace Systool3.Handlers
         public string GetButtonCount()
         {
             string query = "SELECT ButtonPosition FROM ButtonTable ORDER BY ButtonPosition DESC LIMIT 1";
-            string result = executeQuery_SCell(query);
-            if (result == null)
-                return null;
-
-            return result;
+            return executeQuery_SCell(query);
         }
 
         public string GetSportConset(string num)
         {
             string query = "SELECT ConsetDefault FROM TORBENIASports WHERE ID = @p0";
-            string result = executeQuery_SCell(query, num);
-
-            if (result == null)
-                return null;
-
-            return result;
+            return executeQuery_SCell(query, num);
         }
 
         public string[] GetSportInfo(string num)
@@ -218,11 +201,7 @@ namespace Systool3.Handlers
         public string GetRegPath()
         {
             string query = "SELECT Path FROM MiscPaths WHERE Type LIKE '%RegEndpoint%'";
-            string result = executeQuery_SCell(query);
-            if (result == null)
-                return null;
-
-            return result;
+            return executeQuery_SCell(query);
         }
 
         public string[] GetTypes(List<string> vers)
@@ -344,11 +323,7 @@ namespace Systool3.Handlers
         public string GetDefaultVersion(string num)
         {
             string query = "SELECT DefaultVersion FROM Simulator WHERE ID = @p0";
-            string result = executeQuery_SCell(query, num);
-            if (result == null)
-                return null;
-
-            return result;
+            return executeQuery_SCell(query, num);
         }
 
         public string[] GetDefaultVals(string version, string ID)
@@ -368,11 +343,7 @@ namespace Systool3.Handlers
         public string GetIonCamOffset(string version, string ID)
         {
             string query = "SELECT IonCamOffset FROM SimulatorVersionData WHERE Sim_ID = @p0 AND Version LIKE @p1";
-            string result = executeQuery_SCell(query, ID, "%" + version + "%");
-            if (result == null)
-                return null;
-
-            return result;
+            return executeQuery_SCell(query, ID, "%" + version + "%");
         }
 
         public int GetsportGamesCount()
@@ -456,11 +427,7 @@ namespace Systool3.Handlers
             }
             string query = "SELECT " + col + " FROM DSP_RegistryEntries" +
                 " WHERE DSP_Version LIKE '%REG%'";
-            string result = executeQuery_SCell(query);
-            if (result == null)
-                return null;
-
-            return result;
+            return executeQuery_SCell(query);
         }
 
         public string[][] GetRegData(string size, bool isOld)
@@ -504,11 +471,7 @@ namespace Systool3.Handlers
         {
             string query = "SELECT Text FROM DSP_TextControl WHERE Version LIKE @p0" +
                 " AND Type LIKE @p1 AND Size LIKE @p2";
-            string result = executeQuery_SCell(query, "%" + vers + "%", "%" + name + "%", "%" + size + "%");
-            if (result == null)
-                return null;
-
-            return result;
+            return executeQuery_SCell(query, "%" + vers + "%", "%" + name + "%", "%" + size + "%");
         }
 
         private static void addParameters(SQLiteCommand cmd, object[] args)
