@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Systool3.Tests
 {
-    public class Issue5IonTests
+    public class IonTests
     {
         const string SimParams = "ProgramData/Teebox Simworks/Showdown Golf/SimParams.ini";
         const string SimSettings = "ProgramData/Teebox Simworks/Sim Settings/torbenia_sim_settings.ini";

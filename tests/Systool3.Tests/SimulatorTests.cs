@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Systool3.Tests
 {
-    public class Issue3SimulatorTests
+    public class SimulatorTests
     {
         const string Ini1 = @"ProgramData\Teebox Simworks\Sim Settings\torbenia_sim_settings.ini";
         const string Yaml = @"TORBENIA\Custom\N405B\N405B.yaml";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Systool3.Tests
 {
-    public class Issue4TrackingTests
+    public class TrackingTests
     {
         const string SimSettings = @"ProgramData\Teebox Simworks\Sim Settings\torbenia_sim_settings.ini";
         const string MSLS = @"ProgramData\Teebox Simworks\Linescan\MSLS_calibration.ini";

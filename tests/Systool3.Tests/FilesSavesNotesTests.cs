@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Systool3.Tests
 {
-    public class Issue7FilesSavesNotesTests
+    public class FilesSavesNotesTests
     {
         const string SimParams = @"ProgramData\Teebox Simworks\Showdown Golf\SimParams.ini";
         const string MSLS = @"ProgramData\Teebox Simworks\Linescan\MSLS_calibration.ini";

@@ -12,8 +12,8 @@ using Xunit;
 
 namespace Systool3.Tests
 {
-    /// <summary>Issue 8: control-panel launch buttons, input-monitor sync after saves, the quit buttons.</summary>
-    public class Issue8PanelSyncQuitTests
+    /// <summary>Control-panel launch buttons, input-monitor sync after saves, the quit buttons.</summary>
+    public class PanelSyncQuitTests
     {
         const string Golf = @"Program Files\Teebox Simworks\Golf Suite\", Monitor = @"Program Files\Teebox Simworks\Input Monitor\",
             Arena = @"Program Files\Teebox Simworks\Sports Arena\";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Systool3.Tests
 {
-    public class Issue6LicenseTests
+    public class LicenseTests
     {
         // Saving needs a simulator's default values.
         static void PickSim(Form1 f)
