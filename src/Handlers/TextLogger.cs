@@ -22,7 +22,7 @@ namespace Systool3.Handlers {
         private string timestampFormat = "yyyy-MM-dd--HH:mm:ss::ffff";
         private string currentGame = "NONE";
         /// <summary>
-        /// Shared between the adding tasks and the writer thread. A key stays in it until its line
+        /// Shared between the logging callers and the writer thread. A key stays in it until its line
         /// has been written and flushed.
         /// </summary>
         private ConcurrentDictionary<int, string> logQueue = new ConcurrentDictionary<int, string>();
